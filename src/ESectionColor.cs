@@ -1,0 +1,12 @@
+namespace ZenleMex
+{
+    /// <summary>
+    /// Colour scheme of a level section.
+    /// </summary>
+    public enum ESectionColor
+    {
+        Brown,
+        Blue,
+        Red        
+    }
+}
