@@ -53,12 +53,12 @@ namespace ZenleMex
 
         public bool Visible = true;
 
-        public CGameBlock(int Code, string ImageFileName, ESolid Solid, bool IsBreakable, bool IsMobilePlatformPath, bool IsDoor, int BlockLayer)
+        public CGameBlock(EBlockCode Code, string ImageFileName, ESolid Solid, bool IsBreakable, bool IsMobilePlatformPath, bool IsDoor, int BlockLayer)
         {
             // Every constructed block registers itself in the shared block list, including each
             // chained constructor call.
             GameElements.GameBlocksList.Add(this);
-            this.Code = (EBlockCode)Code;
+            this.Code = Code;
             this.ImageFileName = ImageFileName;
             IsSolid = Solid;
             this.IsBreakable = IsBreakable;
@@ -67,11 +67,11 @@ namespace ZenleMex
             this.BlockLayer = BlockLayer;
             // Both full and top-only ladder codes map to the same side; any other code leaves
             // IsLadder at its default.
-            if (Code == Convert.ToInt32(EBlockCode.LadderLeft) || Code == Convert.ToInt32(EBlockCode.LadderLeftOnlyTop))
+            if (Code == EBlockCode.LadderLeft || Code == EBlockCode.LadderLeftOnlyTop)
                 IsLadder = ELadder.LadderLeft;
-            else if (Code == Convert.ToInt32(EBlockCode.LadderRight) || Code == Convert.ToInt32(EBlockCode.LadderRightOnlyTop))
+            else if (Code == EBlockCode.LadderRight || Code == EBlockCode.LadderRightOnlyTop)
                 IsLadder = ELadder.LadderRight;
-            else if (Code == Convert.ToInt32(EBlockCode.QuestionBlock))
+            else if (Code == EBlockCode.QuestionBlock)
                 TextureFrame = 1;
 
             // Layers other than 0, 1 or 2 keep Depth at 0.
@@ -84,7 +84,7 @@ namespace ZenleMex
 
         }
 
-        public CGameBlock(int Code, string ImageFileName, ESolid Solid, bool IsBreakable, bool IsMobilePlatformPath, bool IsDoor, int BlockLayer, float Depth)
+        public CGameBlock(EBlockCode Code, string ImageFileName, ESolid Solid, bool IsBreakable, bool IsMobilePlatformPath, bool IsDoor, int BlockLayer, float Depth)
             : this(Code, ImageFileName, Solid, IsBreakable, IsMobilePlatformPath, IsDoor, BlockLayer)
         {
             // Overrides the layer-derived depth set by the chained constructor.

@@ -728,10 +728,10 @@ namespace ZenleMex
             {
                 TempNumber = PanelBlockY;
                 DrawStringWithShadow(MySpriteBatch, Texts.CreditsMenu_TitleGeneral, new Vector2((PanelRectangle.Left + 40), Globals.Block2PixelY(TempNumber)), TextColor2); TempNumber++;
-                DrawStringWithShadow(MySpriteBatch, Texts.CreditsMenu_CreditAZS, new Vector2((PanelRectangle.Left + 40), Globals.Block2PixelY(TempNumber)), TextColor); TempNumber += 2;
+                DrawStringWithShadow(MySpriteBatch, Texts.CreditsMenu_CreditTALSATOR, new Vector2((PanelRectangle.Left + 40), Globals.Block2PixelY(TempNumber)), TextColor); TempNumber += 2;
 
                 DrawStringWithShadow(MySpriteBatch, Texts.CreditsMenu_TitleSounds, new Vector2((PanelRectangle.Left + 40), Globals.Block2PixelY(TempNumber)), TextColor2); TempNumber++;
-                DrawStringWithShadow(MySpriteBatch, Texts.CreditsMenu_CreditAZS, new Vector2((PanelRectangle.Left + 40), Globals.Block2PixelY(TempNumber)), TextColor); TempNumber++;
+                DrawStringWithShadow(MySpriteBatch, Texts.CreditsMenu_CreditTALSATOR, new Vector2((PanelRectangle.Left + 40), Globals.Block2PixelY(TempNumber)), TextColor); TempNumber++;
                 DrawStringWithShadow(MySpriteBatch, Texts.CreditsMenu_CreditSounds1, new Vector2((PanelRectangle.Left + 40), Globals.Block2PixelY(TempNumber)), TextColor); TempNumber++;
                 DrawStringWithShadow(MySpriteBatch, Texts.CreditsMenu_CreditSounds2, new Vector2((PanelRectangle.Left + 40), Globals.Block2PixelY(TempNumber)), TextColor); TempNumber++;
                 DrawStringWithShadow(MySpriteBatch, Texts.CreditsMenu_CreditSounds3, new Vector2((PanelRectangle.Left + 40), Globals.Block2PixelY(TempNumber)), TextColor);
@@ -985,7 +985,7 @@ namespace ZenleMex
             CurrentMenu = ECurrentMenu.Credits;
             MenuItems.Clear();
             PanelBlockHeight = 10;
-            PanelWidth = GetLongestStringWidth(Texts.CreditsMenu_TitleGeneral, Texts.CreditsMenu_TitleSounds, Texts.CreditsMenu_CreditAZS, Texts.CreditsMenu_CreditSounds1, Texts.CreditsMenu_CreditSounds2, Texts.CreditsMenu_CreditSounds3);
+            PanelWidth = GetLongestStringWidth(Texts.CreditsMenu_TitleGeneral, Texts.CreditsMenu_TitleSounds, Texts.CreditsMenu_CreditTALSATOR, Texts.CreditsMenu_CreditSounds1, Texts.CreditsMenu_CreditSounds2, Texts.CreditsMenu_CreditSounds3);
         }
         public void LoadDemoAdMenu(ECurrentMenu DemoAdMenu)
         {

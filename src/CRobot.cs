@@ -1166,12 +1166,12 @@ namespace ZenleMex
                     if (TouchedCeilingBlock1.Code == EBlockCode.QuestionBlock && TouchedCeilingBlock2 != null && TouchedCeilingBlock2.Code == EBlockCode.QuestionBlock)
                     {
 
-                        if (TouchedCeilingBlock1.BonusCode != EBonusCode.No && TouchedCeilingBlock2.BonusCode == EBonusCode.No)
+                        if (TouchedCeilingBlock1.BonusCode != ESpriteCode.None && TouchedCeilingBlock2.BonusCode == ESpriteCode.None)
                         {
                             Bloque = TouchedCeilingBlock1;
                         }
 
-                        if (TouchedCeilingBlock1.BonusCode == EBonusCode.No && TouchedCeilingBlock2.BonusCode != EBonusCode.No)
+                        if (TouchedCeilingBlock1.BonusCode == ESpriteCode.None && TouchedCeilingBlock2.BonusCode != ESpriteCode.None)
                         {
                             Bloque = TouchedCeilingBlock2;
                         }
@@ -1196,7 +1196,7 @@ namespace ZenleMex
                         Globals.GetPointsForBrick();
 
                     }
-                    if (Bloque.Code == EBlockCode.QuestionBlock && Bloque.BonusCode != EBonusCode.No)
+                    if (Bloque.Code == EBlockCode.QuestionBlock && Bloque.BonusCode != ESpriteCode.None)
                     {
                         CGameSprite.StartBonus(Bloque.BonusCode, Bloque, LookingRight, VerticalVelocity);
                     }
@@ -1775,7 +1775,7 @@ namespace ZenleMex
 
             if (!IsBadRobot)
             {
-                if (Globals.InGameFadeToBlackStatus == EFadeToBlackStatus.FadeInCompleted || (Globals.GoToDoor != null && Globals.GoToDoor == "[[[END_LEVEL_DOOR]]]"))
+                if (Globals.InGameFadeToBlackStatus == EFadeToBlackStatus.FadeIn || (Globals.GoToDoor != null && Globals.GoToDoor == "[[[END_LEVEL_DOOR]]]"))
                 {
                     Texture = BackTexture;
                 }

@@ -49,7 +49,7 @@ namespace ZenleMex
 
                 byte MyFadeToBlackAlpha = Convert.ToByte(FadeToBlackAlpha);
 
-                MySpriteBatch.Draw(Textures.Black, new Rectangle(0, 0, 1200, 600), null, new Color(0, 0, 0, MyFadeToBlackAlpha), 0, new Vector2(0, 0), SpriteEffects.None, 0);
+                MySpriteBatch.Draw(Textures.Black, new Rectangle(0, 0, 1200, 600), null, new Color((byte)0, (byte)0, (byte)0, MyFadeToBlackAlpha), 0, new Vector2(0, 0), SpriteEffects.None, 0);
             }
         }
 

@@ -41,13 +41,13 @@ namespace ZenleMex
         public static  Dictionary<string, List<CGameSprite>> EditorSpritesDicctionary = null;        
         
         /// <summary>
-        /// Returns null for BlockNull, and also for any code with no entry in GameBlocksList. The
+        /// Returns null for None, and also for any code with no entry in GameBlocksList. The
         /// recent-block slots are checked before the full list is scanned.
         /// </summary>
         public static CGameBlock GetGameBlockByCode(EBlockCode Code) // Devuelve el objeto bloque correspondiente a un código dado
         {
-            // BlockNull returns before the cache, so it never takes a recent slot.
-            if (Code == EBlockCode.BlockNull)
+            // None returns before the cache, so it never takes a recent slot.
+            if (Code == EBlockCode.None)
             {
                 return null;
             }
@@ -102,12 +102,12 @@ namespace ZenleMex
         }
 
         /// <summary>
-        /// Same scheme as GetGameBlockByCode, but for sprites. SpriteNull, or a code with no entry
+        /// Same scheme as GetGameBlockByCode, but for sprites. None, or a code with no entry
         /// in GameSpritesList, gives null.
         /// </summary>
         public static CGameSprite GetGameSpriteByCode(ESpriteCode Code) // Devuelve el objeto sprite correspondiente a un código dado
         {
-            if (Code == ESpriteCode.SpriteNull)
+            if (Code == ESpriteCode.None)
             {
                 return null;
             }
@@ -335,7 +335,7 @@ namespace ZenleMex
             new CGameBlock(EBlockCode.DoorYellow, "DoorYellow", ESolid.No, false, false, true, 1);
             new CGameBlock(EBlockCode.DoorYellow2, "DoorYellow2", ESolid.No, false, false, false, 1);
 
-            new CGameBlock(EBlockCode.Save, "Save", ESolid.No, false, false, false, 1);
+            new CGameBlock(EBlockCode.DoorSaveIcon, "Save", ESolid.No, false, false, false, 1);
 
             // Special blocks
             new CGameBlock(EBlockCode.Brick, "*Brick", ESolid.Yes, true, false, false, 1);
@@ -351,17 +351,17 @@ namespace ZenleMex
             new CGameBlock(EBlockCode.LadderLeftOnlyTop, "*LadderLeftOnlyTop", ESolid.OnlyTop, false, false, false, 1, 0.62f);
             new CGameBlock(EBlockCode.LadderRightOnlyTop, "*LadderRightOnlyTop", ESolid.OnlyTop, false, false, false, 1, 0.62f);
 
-            new CGameBlock(EBlockCode.BlockIce, "BlockIce", ESolid.Yes, false, false, false, 1);
-            // SlopeLess and BlockDark share both image and settings. They are told apart only by
+            new CGameBlock(EBlockCode.Ice, "BlockIce", ESolid.Yes, false, false, false, 1);
+            // FallingBlockFloor and FallingBlockCeiling share both image and settings. They are told apart only by
             // code.
-            new CGameBlock(EBlockCode.SlopeLess, "*BlockDark", ESolid.Yes, false, false, false, 1);
-            new CGameBlock(EBlockCode.BlockDark, "*BlockDark", ESolid.Yes, false, false, false, 1);
-            new CGameBlock(EBlockCode.BlockSpikesUp, "SpikesBottom", ESolid.Yes, false, false, false, 1);
-            new CGameBlock(EBlockCode.BlockSpikesDown, "SpikesTop", ESolid.Yes, false, false, false, 1);
-            // Sponge and SpongeRubber share the "BlockMetal" image and all settings. Their code is
+            new CGameBlock(EBlockCode.FallingBlockFloor, "*BlockDark", ESolid.Yes, false, false, false, 1);
+            new CGameBlock(EBlockCode.FallingBlockCeiling, "*BlockDark", ESolid.Yes, false, false, false, 1);
+            new CGameBlock(EBlockCode.SpikesBottom, "SpikesBottom", ESolid.Yes, false, false, false, 1);
+            new CGameBlock(EBlockCode.SpikesTop, "SpikesTop", ESolid.Yes, false, false, false, 1);
+            // Saw and CircularSpikesBall share the "BlockMetal" image and all settings. Their code is
             // the only difference.
-            new CGameBlock(EBlockCode.Sponge, "BlockMetal", ESolid.Yes, false, false, false, 1);
-            new CGameBlock(EBlockCode.SpongeRubber, "BlockMetal", ESolid.Yes, false, false, false, 1);
+            new CGameBlock(EBlockCode.Saw, "BlockMetal", ESolid.Yes, false, false, false, 1);
+            new CGameBlock(EBlockCode.CircularSpikesBall, "BlockMetal", ESolid.Yes, false, false, false, 1);
             // Liquids use layer 0 with the float 0.2, unlike the solid blocks around them.
             new CGameBlock(EBlockCode.Water, "Water", ESolid.No, false, false, false, 0, 0.2f);
             new CGameBlock(EBlockCode.WaterAnimation, "WaterAnimation", ESolid.No, false, false, false, 0, 0.2f);
@@ -370,13 +370,13 @@ namespace ZenleMex
 
             // The fast and slow belt sets reuse the same three images. Speed is decided by code
             // elsewhere, not by anything passed here.
-            new CGameBlock(EBlockCode.EscalatorLeftFast, "BeltLeft", ESolid.Yes, false, false, false, 1); 
-            new CGameBlock(EBlockCode.EscalatorMiddleFast, "BeltCenter", ESolid.Yes, false, false, false, 1);
-            new CGameBlock(EBlockCode.EscalatorRightFast, "BeltRight", ESolid.Yes, false, false, false, 1);
+            new CGameBlock(EBlockCode.BeltRLeft, "BeltLeft", ESolid.Yes, false, false, false, 1); 
+            new CGameBlock(EBlockCode.BeltRCenter, "BeltCenter", ESolid.Yes, false, false, false, 1);
+            new CGameBlock(EBlockCode.BeltRRight, "BeltRight", ESolid.Yes, false, false, false, 1);
 
-            new CGameBlock(EBlockCode.EscalatorLeftSlow, "BeltLeft", ESolid.Yes, false, false, false, 1);
-            new CGameBlock(EBlockCode.EscalatorMiddleSlow, "BeltCenter", ESolid.Yes, false, false, false, 1);
-            new CGameBlock(EBlockCode.EscalatorRightSlow, "BeltRight", ESolid.Yes, false, false, false, 1);
+            new CGameBlock(EBlockCode.BeltLLeft, "BeltLeft", ESolid.Yes, false, false, false, 1);
+            new CGameBlock(EBlockCode.BeltLCenter, "BeltCenter", ESolid.Yes, false, false, false, 1);
+            new CGameBlock(EBlockCode.BeltLRight, "BeltRight", ESolid.Yes, false, false, false, 1);
 
             new CGameBlock(EBlockCode.QuestionBlock, "QuestionBlock", ESolid.Yes, false, false, false, 1);            
 
@@ -385,17 +385,17 @@ namespace ZenleMex
             new CGameBlock(EBlockCode.LeverBlockYellow, "LeverBlockYellow", ESolid.Yes, false, false, false, 1);
             
             // Bloque invisible para colisionar sprites, es que atraviese por encima del avatar
-            new CGameBlock(EBlockCode.SpriteCollisionBlock, "SpriteCollisionBlock", ESolid.Yes, false, false, false, 3);
+            new CGameBlock(EBlockCode.SpriteCollision, "SpriteCollisionBlock", ESolid.Yes, false, false, false, 3);
 
             // Laser blocks
-            new CGameBlock(EBlockCode.LaserBlockHorizontalRed1, "LaserBlockHorizontal1", ESolid.Yes, false, false, false, 1);
-            new CGameBlock(EBlockCode.LaserBlockHorizontalRed2, "LaserBlockHorizontal2", ESolid.Yes, false, false, false, 1);
-            new CGameBlock(EBlockCode.LaserBlockVerticalRed1, "LaserBlockVertical1", ESolid.Yes, false, false, false, 1);
-            new CGameBlock(EBlockCode.LaserBlockVerticalRed2, "LaserBlockVertical2", ESolid.Yes, false, false, false, 1);
-            new CGameBlock(EBlockCode.LaserBlockHorizontalGreen1, "LaserBlockHorizontalGreen1", ESolid.Yes, false, false, false, 1);
-            new CGameBlock(EBlockCode.LaserBlockHorizontalGreen2, "LaserBlockHorizontalGreen2", ESolid.Yes, false, false, false, 1);
-            new CGameBlock(EBlockCode.LaserBlockVerticalGreen1, "LaserBlockVerticalGreen1", ESolid.Yes, false, false, false, 1);
-            new CGameBlock(EBlockCode.LaserBlockVerticalGreen2, "LaserBlockVerticalGreen2", ESolid.Yes, false, false, false, 1);
+            new CGameBlock(EBlockCode.LaserHorizontalLeftRed, "LaserBlockHorizontal1", ESolid.Yes, false, false, false, 1);
+            new CGameBlock(EBlockCode.LaserHorizontalRightRed, "LaserBlockHorizontal2", ESolid.Yes, false, false, false, 1);
+            new CGameBlock(EBlockCode.LaserVerticalTopRed, "LaserBlockVertical1", ESolid.Yes, false, false, false, 1);
+            new CGameBlock(EBlockCode.LaserVerticalBottomRed, "LaserBlockVertical2", ESolid.Yes, false, false, false, 1);
+            new CGameBlock(EBlockCode.LaserHorizontalLeftGreen, "LaserBlockHorizontalGreen1", ESolid.Yes, false, false, false, 1);
+            new CGameBlock(EBlockCode.LaserHorizontalRightGreen, "LaserBlockHorizontalGreen2", ESolid.Yes, false, false, false, 1);
+            new CGameBlock(EBlockCode.LaserVerticalTopGreen, "LaserBlockVerticalGreen1", ESolid.Yes, false, false, false, 1);
+            new CGameBlock(EBlockCode.LaserVerticalBottomGreen, "LaserBlockVerticalGreen2", ESolid.Yes, false, false, false, 1);
 
             new CGameBlock(EBlockCode.LaserBlockHorizontalRed3, "LaserBlockHorizontal3", ESolid.Yes, false, false, false, 1);
             new CGameBlock(EBlockCode.LaserBlockHorizontalRed4, "LaserBlockHorizontal4", ESolid.Yes, false, false, false, 1);

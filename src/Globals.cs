@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Storage;
-using Microsoft.Xna.Framework.Net;
 using System.Xml.Serialization;
 using System.Threading;
 
@@ -347,15 +346,15 @@ namespace ZenleMex
                     {
                         if (Globals.LevelBlocks[1, x, y].Code == EBlockCode.LeverBlockRed)
                         {
-                            Globals.LevelBlocks[1, x, y].IsSolid = (Globals.LeverRedOn == false ? ESolid.Rigid : ESolid.None);
+                            Globals.LevelBlocks[1, x, y].IsSolid = (Globals.LeverRedOn == false ? ESolid.Yes : ESolid.No);
                         }
                         if (Globals.LevelBlocks[1, x, y].Code == EBlockCode.LeverBlockGreen)
                         {
-                            Globals.LevelBlocks[1, x, y].IsSolid = (Globals.LeverGreenOn == false ? ESolid.Rigid : ESolid.None);
+                            Globals.LevelBlocks[1, x, y].IsSolid = (Globals.LeverGreenOn == false ? ESolid.Yes : ESolid.No);
                         }
                         if (Globals.LevelBlocks[1, x, y].Code == EBlockCode.LeverBlockYellow)
                         {
-                            Globals.LevelBlocks[1, x, y].IsSolid = (Globals.LeverYellowOn == false ? ESolid.Rigid : ESolid.None);
+                            Globals.LevelBlocks[1, x, y].IsSolid = (Globals.LeverYellowOn == false ? ESolid.Yes : ESolid.No);
                         }
                     }
                 }

@@ -22,6 +22,10 @@ namespace ZenleMex
         SpriteBatch MySpriteBatch;
         RenderTarget2D DarknessRenderTarget;
         RenderTarget2D EndDoorRenderTarget;
+        // XNA 3.1's Additive sprite blending (source alpha, one) under the blend function that
+        // the lights and the end-door mask use, for colour and alpha alike.
+        static readonly BlendState AdditiveReverseSubtract = new BlendState { ColorSourceBlend = Blend.SourceAlpha, AlphaSourceBlend = Blend.SourceAlpha, ColorDestinationBlend = Blend.One, AlphaDestinationBlend = Blend.One, ColorBlendFunction = BlendFunction.ReverseSubtract, AlphaBlendFunction = BlendFunction.ReverseSubtract };
+        static readonly BlendState AdditiveMax = new BlendState { ColorSourceBlend = Blend.SourceAlpha, AlphaSourceBlend = Blend.SourceAlpha, ColorDestinationBlend = Blend.One, AlphaDestinationBlend = Blend.One, ColorBlendFunction = BlendFunction.Max, AlphaBlendFunction = BlendFunction.Max };
 
         public CSavedLevel SavedLevel;
         public CBadRobotController BadRobotController;
@@ -347,7 +351,7 @@ namespace ZenleMex
                                         case EBlockCode.FallingBlockFloor:
                                         case EBlockCode.FallingBlockCeiling:
                                             // A falling platform is added when the falling block is located
-                                            CGameSprite FallingSprite = (CGameSprite)GameElements.GetGameSpriteByCode((BlockCode == EBlockCode.FallingBlockFloor ? ESpriteCode.FallingPlatformBase : ESpriteCode.FallingPlatformMiddle)).Clone();
+                                            CGameSprite FallingSprite = (CGameSprite)GameElements.GetGameSpriteByCode((BlockCode == EBlockCode.FallingBlockFloor ? ESpriteCode.FallingBlockFloor : ESpriteCode.FallingBlockCeiling)).Clone();
                                             FallingSprite.Rectangle.X = MyLevelSection.Blocks[LayerIndex, x, y].Rectangle.X + (int)FallingSprite.ImageOffset.X;
                                             FallingSprite.Rectangle.Y = MyLevelSection.Blocks[LayerIndex, x, y].Rectangle.Y + (int)FallingSprite.ImageOffset.Y;
                                             FallingSprite.SourceBlock = MyLevelSection.Blocks[LayerIndex, x, y];
@@ -925,9 +929,9 @@ namespace ZenleMex
         public CGameSprite AddSprite(CLevelSection LevelSection, ESpriteCode SpriteCode, int BlockX, int BlockY, ref CGameSprite Sprite2, ref CGameSprite Sprite3)
         {
             // Blocks under wind turbine belts can't be broken
-            if ((SpriteCode >= ESpriteCode.WindTurbineBeltLeftPosition1 && SpriteCode <= ESpriteCode.WindTurbineBeltLeftPosition16)
-                || (SpriteCode >= ESpriteCode.WindTurbineBeltRightPosition1 && SpriteCode <= ESpriteCode.WindTurbineBeltRightPosition16)
-                || (SpriteCode >= ESpriteCode.WindTurbineBeltLargePosition1 && SpriteCode <= ESpriteCode.WindTurbineBeltLargePosition4))
+            if ((SpriteCode >= ESpriteCode.BlockMedium1 && SpriteCode <= ESpriteCode.BlockMedium16)
+                || (SpriteCode >= ESpriteCode.BlockMediumAlt1 && SpriteCode <= ESpriteCode.BlockMediumAlt16)
+                || (SpriteCode >= ESpriteCode.BlockMediumExtra1 && SpriteCode <= ESpriteCode.BlockMediumExtra4))
             {
                 for (int LayerIndex = 0; LayerIndex <= 3; LayerIndex++)
                 {
@@ -1219,9 +1223,9 @@ namespace ZenleMex
             MySpriteBatch = new SpriteBatch(GraphicsDevice);
             // The darkness target covers only the 560-pixel-high playfield; the bottom 40 pixels
             // of the viewport hold the scoreboard.
-            DarknessRenderTarget = new RenderTarget2D(GraphicsDevice, 1200, 560, 1, SurfaceFormat.Color);
+            DarknessRenderTarget = new RenderTarget2D(GraphicsDevice, 1200, 560, false, SurfaceFormat.Color, DepthFormat.None);
             // The end door is rendered at its native 40x80 pixel size.
-            EndDoorRenderTarget = new RenderTarget2D(GraphicsDevice, 40, 80, 1, SurfaceFormat.Color);
+            EndDoorRenderTarget = new RenderTarget2D(GraphicsDevice, 40, 80, false, SurfaceFormat.Color, DepthFormat.None);
 
             Textures.MenuSpriteFont = Content.Load<SpriteFont>("MenuSpriteFont");
             Textures.LoadTextures(Content);
@@ -1424,7 +1428,7 @@ namespace ZenleMex
             Vector2 PercentPosition = new Vector2(PercentValueCenterPosition.X + HorizontalPercentLetterWidth, PercentValueCenterPosition.Y);
 
             // The new font is drawn based on a SpriteBatch to print a shaddow and to center a string in a point
-            MySpriteBatch.Begin();
+            MySpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             Globals.GameMenu.DrawStringWithShadow(MySpriteBatch, Texts.Loading, TextPosition, Color.White);
 
@@ -1666,7 +1670,7 @@ namespace ZenleMex
         {
             // The end door texture rendered earlier in this Draw is handed to the sprites before
             // they draw.
-            Globals.EndDoorFinalTexture = EndDoorRenderTarget.GetTexture();
+            Globals.EndDoorFinalTexture = EndDoorRenderTarget;
 
             float SpriteDepthModifier = 0f;
 
@@ -1779,29 +1783,30 @@ namespace ZenleMex
         private void DrawDarkness()
         {
             // The darkness mask must be built before the back buffer is restored in Draw.
-            GraphicsDevice.SetRenderTarget(0, DarknessRenderTarget);
+            GraphicsDevice.SetRenderTarget(DarknessRenderTarget);
 
             Color ItemIlluminationColor;
+            BlendState LightsBlendState;
             int IlluminationMultiplicator = 2;
             if (Globals.Darkness)
             {
                 // In dark sections the mask starts at alpha 200. The lights drawn with
                 // ReverseSubtract cut that alpha away where they fall.
                 GraphicsDevice.Clear(new Color(0, 0, 0, 200));
-                GraphicsDevice.RenderState.BlendFunction = BlendFunction.ReverseSubtract;
+                LightsBlendState = AdditiveReverseSubtract;
                 ItemIlluminationColor = Color.White;
             }
             else
             {
                 // In lit sections the mask starts transparent, and Max blending lets lights add
                 // only a faint glow at alpha 70.
-                GraphicsDevice.Clear(Color.TransparentWhite);
-                GraphicsDevice.RenderState.BlendFunction = BlendFunction.Max;
+                GraphicsDevice.Clear(new Color(255, 255, 255, 0));
+                LightsBlendState = AdditiveMax;
                 ItemIlluminationColor = new Color(255, 255, 255, 70);
                 IlluminationMultiplicator = 2;
             }
 
-            MySpriteBatch.Begin(SpriteBlendMode.Additive, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            MySpriteBatch.Begin(SpriteSortMode.Immediate, LightsBlendState);
 
             foreach (CGameSprite MySprite in Globals.LevelIlluminationSprites)
             {
@@ -1835,10 +1840,9 @@ namespace ZenleMex
             {
                 SetCamera();
 
-                GraphicsDevice.SetRenderTarget(0, EndDoorRenderTarget);
-                GraphicsDevice.Clear(Color.TransparentBlack);
-                GraphicsDevice.RenderState.BlendFunction = BlendFunction.Add;
-                MySpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+                GraphicsDevice.SetRenderTarget(EndDoorRenderTarget);
+                GraphicsDevice.Clear(new Color(0, 0, 0, 0));
+                MySpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
                 // The door darkens as it narrows: a width of 40 gives grey 255, and a width of 0
                 // gives 15.
                 byte GrayScale = (byte)(15 + Globals.EndDoorWidth * 6);
@@ -1847,27 +1851,25 @@ namespace ZenleMex
 
                 // The mask is reverse-subtracted to cut the door's shape out of the rendered
                 // image.
-                GraphicsDevice.RenderState.BlendFunction = BlendFunction.ReverseSubtract;
-                MySpriteBatch.Begin(SpriteBlendMode.Additive, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+                MySpriteBatch.Begin(SpriteSortMode.Immediate, AdditiveReverseSubtract);
                 MySpriteBatch.Draw(Textures.EndDoorMask, new Vector2(0, 0), Color.White);
                 MySpriteBatch.End();
 
                 DrawDarkness();
 
                 // Rendering target is restored to draw all the rest of the game objects
-                GraphicsDevice.SetRenderTarget(0, null);
+                GraphicsDevice.SetRenderTarget(null);
 
-                GraphicsDevice.RenderState.BlendFunction = BlendFunction.Add;
                 GraphicsDevice.Clear(Color.Black);
                 GraphicsDevice.Viewport = MyViewPort;
                 // Clearing after setting the viewport fills only the play area with sky blue,
                 // leaving the border black.
                 GraphicsDevice.Clear(new Color(92, 148, 252));
-                MySpriteBatch.Begin();
+                MySpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 DrawBackground();
                 MySpriteBatch.End();
 
-                MySpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.SaveState);
+                MySpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.NonPremultiplied);
                 DrawBlocks();
                 DrawSprites();
                 InfoPanel.Draw(MySpriteBatch);
@@ -1876,12 +1878,12 @@ namespace ZenleMex
                 {
                     Globals.BadRobot.Draw(MySpriteBatch, Globals.CameraX, Globals.CameraY.Value);
                 }
-                Texture2D DarknessTexture = DarknessRenderTarget.GetTexture();
+                Texture2D DarknessTexture = DarknessRenderTarget;
                 // 0.08f is used to ensure the darkness is the top layer, but not over HUD
                 MySpriteBatch.Draw(DarknessTexture, new Rectangle(0, 0, DarknessTexture.Width, DarknessTexture.Height), null, Color.White, 0f, new Vector2(0f, 0f), SpriteEffects.None, 0.08f);
                 MySpriteBatch.End();
 
-                MySpriteBatch.Begin();
+                MySpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 DrawScoreboard();
                 DrawInGameFadeToBlack();
                 Globals.GameMenu.Draw(MySpriteBatch);
@@ -2000,7 +2002,7 @@ namespace ZenleMex
             if ((PressedState.MenuStart && !PreviousPressedState.MenuStart) || !GameInput.LastUsedPlayerIndexIsConnected)
             {
                 // XNA 4.0 did not display the Game Menu when Start was pressed if the end sequence was still visible
-                if (!Globals.Robot.IsDead && !Globals.DemoReplayMode && !Globals.EndSequenceMode && Globals.GameMenu.CurrentMenu == ECurrentMenu.RunningGame && Globals.InGameFadeToBlackStatus == EFadeToBlackStatus.Inactive && FadeToBlack.FadeToBlackStatus == EFadeToBlackStatus.Inactive)
+                if (!Globals.Robot.IsDead && !Globals.DemoReplayMode && !Globals.EndSequenceMode && Globals.GameMenu.CurrentMenu == ECurrentMenu.None && Globals.InGameFadeToBlackStatus == EFadeToBlackStatus.Inactive && FadeToBlack.FadeToBlackStatus == EFadeToBlackStatus.Inactive)
                 {
                     WaitStartReleased = true;
                 }
@@ -2016,7 +2018,7 @@ namespace ZenleMex
                 return;
             }
 
-            if (Globals.GameMenu.CurrentMenu == ECurrentMenu.RunningGame || Globals.DemoReplayMode)
+            if (Globals.GameMenu.CurrentMenu == ECurrentMenu.None || Globals.DemoReplayMode)
             {
                 // The EndSequence replay mode doesnt add time nor movements. This mode finishes when the rover goes out of screen. This mode is based in the SequenceController but runs another game timer
                 if (!Globals.EndSequenceMode)
@@ -2354,7 +2356,7 @@ namespace ZenleMex
                         Globals.InGameFadeToBlackFull = true;
                         Globals.InGameFadeToBlackMusic = true;
                     }
-                    else if (Globals.GameMenu.CurrentMenu == ECurrentMenu.RunningGame)
+                    else if (Globals.GameMenu.CurrentMenu == ECurrentMenu.None)
                     {
                         Globals.GameMenu.LoadLevelCompletedMenu();
                     }
