@@ -1108,12 +1108,12 @@ namespace ZenleMex
         }
 
         //Main menu event handlers
-        void MainMenu_DemoLevelEventHandler() { FadeToBlack.StartFadeIn(FadeAction_PlayDemoLevelGame, true); }
+        void MainMenu_DemoLevelEventHandler() { if (Globals.IsTrial) { this.LoadDemoAdMenu(ECurrentMenu.DemoAdBeforePlaying); } else { FadeToBlack.StartFadeIn(FadeAction_PlayDemoLevelGame, true); } }
         void MainMenu_HighScoresEventHandler() { if (Globals.IsTrial) { this.LoadDemoAdForHighScoresMenu(); } else { this.LoadHighScoresMenu(); } }
         void MainMenu_FullGameEventHandler() { LoadSavedGamesMenu(0); }
         void MainMenu_CreditsEventHandler() { this.LoadCreditsMenu(); }
         void MainMenu_OptionsEventHandler() { this.LoadOptionsMenu(); }
-        void MainMenu_ExitEventHandler() { FadeToBlack.StartFadeIn(UserGameExitEventHandler, false); }
+        void MainMenu_ExitEventHandler() { if (Globals.IsTrial) { this.LoadDemoAdMenu(ECurrentMenu.DemoAdBeforeExit); } else { FadeToBlack.StartFadeIn(UserGameExitEventHandler, false); } }
         void MainMenu_UnlockFullGameEventHandler() { ShowBuy(); }
         /// <summary>
         /// Returns true when not in trial mode, or when the marketplace was opened. Returns false,

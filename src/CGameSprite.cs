@@ -1102,7 +1102,7 @@ namespace ZenleMex
         }
 
         /// <summary>
-        /// Also frees the arm's shared motor sounds, but only when called on the arm base.
+        /// Also stops the arm's shared motor sounds, but only when called on the arm base.
         /// </summary>
         public void FreeSound()
         {
@@ -1114,18 +1114,10 @@ namespace ZenleMex
             Sound = null;
             if (Code == ESpriteCode.RoboticArmBase)
             {
-                if ((RA2Sound != null) && (!RA2Sound.IsDisposed))
-                {
-                    RA2Sound.Stop();
-                    RA2Sound.Dispose();
-                }
-                RA2Sound = null;
-                if ((RA4Sound != null) && (!RA4Sound.IsDisposed))
-                {
-                    RA4Sound.Stop();
-                    RA4Sound.Dispose();
-                }
-                RA4Sound = null;
+                // The arm's motor sounds are made once per play (RAFirstRun) and used again when
+                // the robot comes back into the section, so they are only stopped here.
+                RA2Sound?.Stop();
+                RA4Sound?.Stop();
             }
         }
 
@@ -1474,7 +1466,7 @@ namespace ZenleMex
                             int BlockY = Globals.Pixel2BlockY(RobotRect.Y);
                             if (this.VerticalVelocity < 0)
                             {
-                                if (Globals.LevelBlocksFilter(BlockX, BlockY) != null && Globals.LevelBlocks[1, BlockX, BlockY].IsSolid == ESolid.No && Globals.LevelBlocks[1, BlockX, BlockY].Rectangle.Intersects(RobotRect))
+                                if (Globals.LevelBlocksFilter(BlockX, BlockY) != null && Globals.LevelBlocks[1, BlockX, BlockY].IsSolid != ESolid.No && Globals.LevelBlocks[1, BlockX, BlockY].IsSolid != ESolid.OnlyTop && Globals.LevelBlocks[1, BlockX, BlockY].Rectangle.Intersects(RobotRect))
                                 {
                                     OtherCollision = true;
                                     if (Globals.LevelBlocks[1, BlockX, BlockY].Code == EBlockCode.SpikesTop)
@@ -1640,10 +1632,10 @@ namespace ZenleMex
                         CGameBlock b = Globals.LevelBlocksFilter(layer, BlockX, BlockY);
                         if (b != null && b.Rectangle.Intersects(new Rectangle(XNew, Rectangle.Y, Rectangle.Width, Rectangle.Height)))
                         {
-                            // Shots and lava drops are stopped by blocks whose IsSolid is No, the
-                            // opposite of other sprites, which are stopped by any solid block
-                            // except OnlyTop ones.
-                            if (((!IsShot) && (Code != ESpriteCode.LavaDrop) && ((b.IsSolid != ESolid.No && b.IsSolid != ESolid.OnlyTop))) || ((IsShot || Code == ESpriteCode.LavaDrop) && (b.IsSolid == ESolid.No)))
+                            // Shots and lava drops are stopped by fully solid blocks (shots meet
+                            // slopes below); other sprites are stopped by any solid block except
+                            // OnlyTop ones.
+                            if (((!IsShot) && (Code != ESpriteCode.LavaDrop) && ((b.IsSolid != ESolid.No && b.IsSolid != ESolid.OnlyTop))) || ((IsShot || Code == ESpriteCode.LavaDrop) && (b.IsSolid == ESolid.Yes)))
                             {
                                 if (HorizontalVelocity < 0)
                                 {
@@ -1782,7 +1774,7 @@ namespace ZenleMex
                         CGameBlock b = Globals.LevelBlocksFilter(layer, BlockX, BlockY);
                         if (b != null && b.Rectangle.Intersects(new Rectangle(XNew, YNew, Rectangle.Width, Rectangle.Height)))
                         {
-                            if ((Code != ESpriteCode.LavaDrop && b.IsSolid != ESolid.No) || (Code == ESpriteCode.LavaDrop && b.IsSolid == ESolid.No))
+                            if ((Code != ESpriteCode.LavaDrop && b.IsSolid != ESolid.No) || (Code == ESpriteCode.LavaDrop && b.IsSolid != ESolid.No && b.IsSolid != ESolid.OnlyTop))
                             {
                                 // Counts as a floor only if the sprite was above the block top
                                 // before this move and is not rising; otherwise it is treated as a
@@ -1792,15 +1784,16 @@ namespace ZenleMex
                                     ChangeYPositionOnFloor = true;
                                     CollisionBlockXPlatform = BlockX;
                                     CollisionBlockYPlatform = BlockY;
-                                    // Tanks turn back at a ledge or wall. They look at the block
-                                    // beside the floor block in their direction; if it is empty or
+                                    // Tanks turn back at a ledge. They look at the block beside
+                                    // the floor block in their direction; if it is empty or not
                                     // solid and overlaps a rectangle widened by one step of
-                                    // velocity, the tank reverses.
+                                    // velocity, the tank reverses. Walls stop it in the horizontal
+                                    // pass.
                                     if ((Code == ESpriteCode.Tank) || (Code == ESpriteCode.SpikesTank) || (Code == ESpriteCode.ShooterTank))
                                     {
                                         if (BlockX + 1 <= Globals.LevelWidth - 1 && HorizontalVelocity > 0)
                                         {
-                                            if ((Globals.LevelBlocks[layer, BlockX + 1, BlockY] == null) || Globals.LevelBlocks[layer, BlockX + 1, BlockY] != null && (Globals.LevelBlocks[layer, BlockX + 1, BlockY].IsSolid != ESolid.No && Globals.LevelBlocks[layer, BlockX + 1, BlockY].IsSolid != ESolid.OnlyTop))
+                                            if ((Globals.LevelBlocks[layer, BlockX + 1, BlockY] == null) || Globals.LevelBlocks[layer, BlockX + 1, BlockY].IsSolid == ESolid.No)
                                             {
                                                 Rectangle r = Globals.Block2Rectangle(BlockX + 1, BlockY);
                                                 if (r.Intersects(new Rectangle(XNew - Convert.ToInt32(Math.Abs(HorizontalVelocity)), YNew, Rectangle.Width + Convert.ToInt32(Math.Abs(HorizontalVelocity) * 2), Rectangle.Height)))
@@ -1812,7 +1805,7 @@ namespace ZenleMex
                                                 }
                                             }
                                         }
-                                        if ((BlockX - 1 >= 0) && HorizontalVelocity < 0 && (Globals.LevelBlocks[layer, BlockX - 1, BlockY] == null || Globals.LevelBlocks[layer, BlockX - 1, BlockY] != null && (Globals.LevelBlocks[layer, BlockX - 1, BlockY].IsSolid != ESolid.No && Globals.LevelBlocks[layer, BlockX - 1, BlockY].IsSolid != ESolid.OnlyTop)))
+                                        if ((BlockX - 1 >= 0) && HorizontalVelocity < 0 && (Globals.LevelBlocks[layer, BlockX - 1, BlockY] == null || Globals.LevelBlocks[layer, BlockX - 1, BlockY].IsSolid == ESolid.No))
                                         {
                                             Rectangle r = Globals.Block2Rectangle(BlockX - 1, BlockY);
                                             if (r.Intersects(new Rectangle(XNew - Convert.ToInt32(Math.Abs(HorizontalVelocity)), YNew, Rectangle.Width + Convert.ToInt32(Math.Abs(HorizontalVelocity) * 2), Rectangle.Height)))
@@ -1837,8 +1830,7 @@ namespace ZenleMex
                             }
                             else
                             {
-                                // Lava drops ignore ordinary solid tests but land on OnlyTop
-                                // platforms.
+                                // Lava drops also land on OnlyTop platforms.
                                 if (Code == ESpriteCode.LavaDrop && b.IsSolid == ESolid.OnlyTop)
                                 {
                                     if (VerticalVelocity >= 0 && Rectangle.Bottom <= b.Rectangle.Y)

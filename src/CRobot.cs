@@ -1579,7 +1579,7 @@ namespace ZenleMex
                                 break;
                         }
                     }
-                    if (Invulnerable == EInvulnerable.YesBonus && !Sprite.IsDead && Sprite.CanBeDestroyed())
+                    if (Invulnerable == EInvulnerable.YesBonus && !Sprite.IsDead && Sprite.CanBeDestroyed() && Rectangle.Intersects(Sprite.Rectangle))
                     {
                         Sprite.Kill();
                     }

@@ -13,6 +13,9 @@ namespace ZenleMex
 			// Element definitions must exist before the game is created, since blocks register
 			// themselves in the shared list.
 			GameElements.DefineElements();
+			// The level editor starts the game with the path of the level to test.
+			if (args.Length > 0)
+				Globals.TestLevelMode = args[0];
 
 			using var game = new MideNia();
 			// Stored globally before Run so other code can reach the running game.
