@@ -1,6 +1,7 @@
 // Stand-in for the player's game pad on machines that have none: attaches an SDL virtual game
 // controller to the SDL that MonoGame has loaded, which MonoGame then reports as the pad of
-// PlayerIndex.One. Tests press and release its buttons; the game itself never uses this class.
+// PlayerIndex.One. Tests press and release its buttons and read its motors; the game itself never
+// uses this class.
 using System;
 using System.Runtime.InteropServices;
 using Microsoft.Xna.Framework.Input;
@@ -24,7 +25,14 @@ namespace ZenleMex.Stubs
         [DllImport(SdlLibrary)] static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);
         [DllImport(SdlLibrary)] static extern int SDL_JoystickSetVirtualAxis(IntPtr joystick, int axis, short value);
 
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        delegate int RumbleCallback(IntPtr userData, ushort lowFrequency, ushort highFrequency);
+
         static IntPtr Joystick;
+        static readonly RumbleCallback OnRumble = (userData, low, high) => { LowFrequencyRumble = low; HighFrequencyRumble = high; return 0; };
+
+        /// <summary>The motor speeds the game last set, 0 to 65535.</summary>
+        public static ushort LowFrequencyRumble, HighFrequencyRumble;
 
         /// <summary>Attaches the pad once; call after the game's SDL is up (after Initialize).</summary>
         public static void Attach()
@@ -34,7 +42,8 @@ namespace ZenleMex.Stubs
             var description = new VirtualJoystickDescription
             {
                 Version = 1, Type = 1, AxisCount = 6, ButtonCount = 15,
-                ButtonMask = (1u << 15) - 1, AxisMask = (1u << 6) - 1
+                ButtonMask = (1u << 15) - 1, AxisMask = (1u << 6) - 1,
+                Rumble = Marshal.GetFunctionPointerForDelegate(OnRumble)
             };
             int index = SDL_JoystickAttachVirtualEx(ref description);
             if (index < 0)

@@ -24,6 +24,24 @@ namespace ZenleMex.Tests
 
         public static MideNia Game;
         public static string StorageFolder;
+        /// <summary>What the first start read from the storage device, which the harness seeds.</summary>
+        public static int SoundVolumeBarsAtStart, HighScoresAtStart;
+
+        public static ECurrentMenu Menu { get { return Globals.GameMenu.CurrentMenu; } }
+
+        /// <summary>The game has asked its platform to close (Game.Exit).</summary>
+        public static bool Exiting
+        {
+            get { return (int)Platform.GetType().GetField("_isExiting", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Platform) > 0; }
+        }
+
+        /// <summary>Waits up to five seconds for work the game does on a thread of its own.</summary>
+        public static bool Eventually(Func<bool> condition)
+        {
+            for (int i = 0; i < 250 && !condition(); i++)
+                Thread.Sleep(20);
+            return condition();
+        }
 
         /// <summary>Runs the action on the game thread and waits for it.</summary>
         public static void Do(Action action)
@@ -56,6 +74,10 @@ namespace ZenleMex.Tests
         {
             StorageFolder = Path.Combine(Path.GetTempPath(), "zenlemex-tests-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("ZENLEMEX_STORAGE", StorageFolder);
+            string container = Path.Combine(StorageFolder, Texts.GameName);
+            Directory.CreateDirectory(container);
+            File.WriteAllText(Path.Combine(container, "Options.dat"), "<?xml version=\"1.0\"?><CGameOptions><VibrationEnabled>true</VibrationEnabled><SoundVolumeBars>17</SoundVolumeBars><MusicVolumeBars>30</MusicVolumeBars></CGameOptions>");
+            File.WriteAllText(Path.Combine(container, "HighScores.dat"), "<?xml version=\"1.0\"?><ArrayOfCGameData><CGameData><Gamertag>Seed</Gamertag><World>1</World><Stage>2</Stage><Score>500</Score></CGameData></ArrayOfCGameData>");
             GameElements.DefineElements();
             Game = new MideNia();
             Globals.GameInstance = Game;
@@ -64,6 +86,10 @@ namespace ZenleMex.Tests
             PumpEvents = Platform.GetType().GetMethod("SdlRunLoop", BindingFlags.Instance | BindingFlags.NonPublic);
             Frames(1);
             VirtualGamePad.Attach();
+            for (int i = 0; i < 100 && Globals.GameMenu.CurrentMenu != ECurrentMenu.Main; i++)
+                Frames(1);
+            SoundVolumeBarsAtStart = Globals.GameOptions.SoundVolumeBars;
+            HighScoresAtStart = Globals.HighScores.Count;
         }
 
         static void Frames(int count)
@@ -95,6 +121,49 @@ namespace ZenleMex.Tests
         public static void Hold(Buttons button, bool pressed)
         {
             Do(() => VirtualGamePad.Set(button, pressed));
+        }
+
+        /// <summary>The left stick, -1 to 1 on each axis (Y up).</summary>
+        public static void Stick(float x, float y = 0)
+        {
+            Do(() => VirtualGamePad.SetLeftStick(x, y));
+        }
+
+        /// <summary>Waits for the screen fade of the menus to end.</summary>
+        public static void FinishFade()
+        {
+            StepUntil(() => FadeToBlack.FadeToBlackStatus == EFadeToBlackStatus.Inactive, 200);
+            Step(2);
+        }
+
+        /// <summary>Back at the title, as the game resets to it.</summary>
+        public static void ToTitle(bool trial = true)
+        {
+            Do(() =>
+            {
+                Microsoft.Xna.Framework.GamerServices.Guide.IsTrialMode = trial;
+                Globals.TestLevelMode = null;
+                FadeToBlack.FadeToBlackStatus = EFadeToBlackStatus.Inactive;
+                Game.ResetGame();
+            });
+            Step(2);
+        }
+
+        /// <summary>Writes the level and plays it from its starting door as a game of that world and stage.</summary>
+        public static void Play(LevelWriter level, int world = 1, int stage = 1)
+        {
+            string path = Path.Combine(StorageFolder, "level.lvl");
+            level.Save(path);
+            Do(() =>
+            {
+                FadeToBlack.FadeToBlackStatus = EFadeToBlackStatus.Inactive;
+                Globals.DemoReplayMode = false;
+                Globals.GameData = new CGameData { World = world, Stage = stage };
+                Game.LoadLevelFromFile(path);
+                Globals.GameMenu.DisableMenu();
+                Game.PlayLevel();
+            });
+            StepUntil(() => Globals.InGameFadeToBlackStatus == EFadeToBlackStatus.Inactive, 100);
         }
 
         /// <summary>Presses and releases a button, as a player taps it.</summary>
