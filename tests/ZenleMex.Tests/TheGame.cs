@@ -82,6 +82,7 @@ namespace ZenleMex.Tests
             Game = new MideNia();
             Globals.GameInstance = Game;
             Game.IsFixedTimeStep = false;
+            Globals.MyGraphicsDeviceManager.SynchronizeWithVerticalRetrace = false;
             Platform = typeof(Microsoft.Xna.Framework.Game).GetField("Platform", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Game);
             PumpEvents = Platform.GetType().GetMethod("SdlRunLoop", BindingFlags.Instance | BindingFlags.NonPublic);
             Frames(1);
@@ -152,13 +153,20 @@ namespace ZenleMex.Tests
         /// <summary>Writes the level and plays it from its starting door as a game of that world and stage.</summary>
         public static void Play(LevelWriter level, int world = 1, int stage = 1)
         {
-            string path = Path.Combine(StorageFolder, "level.lvl");
-            level.Save(path);
+            Play(level, new CGameData { World = world, Stage = stage });
+        }
+
+        /// <summary>Writes the level and plays it from its starting door with that game data.</summary>
+        public static void Play(LevelWriter level, CGameData game)
+        {
             Do(() =>
             {
+                string path = Path.Combine(StorageFolder, "level.lvl");
+                level.Save(path);
                 FadeToBlack.FadeToBlackStatus = EFadeToBlackStatus.Inactive;
+                VirtualGamePad.SetLeftStick(0, 0);
                 Globals.DemoReplayMode = false;
-                Globals.GameData = new CGameData { World = world, Stage = stage };
+                Globals.GameData = game;
                 Game.LoadLevelFromFile(path);
                 Globals.GameMenu.DisableMenu();
                 Game.PlayLevel();
