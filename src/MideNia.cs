@@ -1862,10 +1862,10 @@ namespace ZenleMex
 
                 GraphicsDevice.Clear(Color.Black);
                 GraphicsDevice.Viewport = MyViewPort;
-                // Clearing after setting the viewport fills only the play area with sky blue,
-                // leaving the border black.
-                GraphicsDevice.Clear(new Color(92, 148, 252));
+                // Only the play area is filled with sky blue, leaving the border black. MonoGame
+                // clears the whole target whatever the viewport, so the fill is drawn.
                 MySpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
+                MySpriteBatch.Draw(Textures.White, new Rectangle(0, 0, MyViewPort.Width, MyViewPort.Height), new Color(92, 148, 252));
                 DrawBackground();
                 MySpriteBatch.End();
 
