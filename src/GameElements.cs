@@ -352,8 +352,8 @@ namespace ZenleMex
             new CGameBlock(EBlockCode.LadderRightOnlyTop, "*LadderRightOnlyTop", ESolid.OnlyTop, false, false, false, 1, 0.62f);
 
             new CGameBlock(EBlockCode.Ice, "BlockIce", ESolid.Yes, false, false, false, 1);
-            // FallingBlockFloor and FallingBlockCeiling share both image and settings. They are told apart only by
-            // code.
+            // FallingBlockFloor and FallingBlockCeiling share both image and settings. They are
+            // told apart only by code.
             new CGameBlock(EBlockCode.FallingBlockFloor, "*BlockDark", ESolid.Yes, false, false, false, 1);
             new CGameBlock(EBlockCode.FallingBlockCeiling, "*BlockDark", ESolid.Yes, false, false, false, 1);
             new CGameBlock(EBlockCode.SpikesBottom, "SpikesBottom", ESolid.Yes, false, false, false, 1);

@@ -46,15 +46,9 @@ namespace ZenleMex.Tests
             Assert.Equal(new[] { 1, 2, 1 }, Globals.StagesPerWorld);
             Assert.Equal(2, Globals.LastWorld);
             TheGame.ToTitle(trial: false);
-            TheGame.Play(PlayTests.Flat(out _), world: 1, stage: 2);
-            TheGame.Do(() => { Globals.FramesSinceLevelStart = 10; Globals.GameMenu.LoadLevelCompletedMenu(); });
-            TheGame.Step(70);
-            TheGame.Press(Buttons.A);
+            CompleteLevel(new CGameData { World = 1, Stage = 2 });
             TheGame.FinishFade();
-            Assert.Equal(ECurrentMenu.LevelIntroScreen, TheGame.Menu);
-            Assert.Equal(2, Globals.GameData.World);
-            Assert.Equal(1, Globals.GameData.Stage);
-            TheGame.ToTitle();
+            AssertIntroOfWorld2();
         }
 
         [Fact]
@@ -63,10 +57,7 @@ namespace ZenleMex.Tests
             TheGame.ToTitle(trial: false);
             TheGame.Do(() => { Globals.SavedGames[2] = new CGameData { World = 2, Stage = 1, Score = 99000 }; Globals.HighScores.Clear(); });
             CGameData slot = Globals.SavedGames[2];
-            TheGame.Play(PlayTests.Flat(out _), slot);
-            TheGame.Do(() => { Globals.FramesSinceLevelStart = 10; Globals.GameMenu.LoadLevelCompletedMenu(); });
-            TheGame.Step(70);
-            TheGame.Press(Buttons.A);
+            CompleteLevel(slot);
             Assert.True(TheGame.StepUntil(() => Globals.EndSequenceMode, 200));
             Assert.True(slot.GameCompleted);
             Assert.Equal(slot.Score, Globals.HighScores[0].Score);
@@ -96,6 +87,20 @@ namespace ZenleMex.Tests
             TheGame.Press(Buttons.DPadRight);
             TheGame.Press(Buttons.A);
             TheGame.FinishFade();
+            AssertIntroOfWorld2();
+        }
+
+        /// <summary>Plays a level as that game, completes it at once and presses Continue.</summary>
+        static void CompleteLevel(CGameData game)
+        {
+            TheGame.Play(PlayTests.Flat(out _), game);
+            TheGame.Do(() => { Globals.FramesSinceLevelStart = 10; Globals.GameMenu.LoadLevelCompletedMenu(); });
+            TheGame.Step(70);
+            TheGame.Press(Buttons.A);
+        }
+
+        static void AssertIntroOfWorld2()
+        {
             Assert.Equal(ECurrentMenu.LevelIntroScreen, TheGame.Menu);
             Assert.Equal(2, Globals.GameData.World);
             Assert.Equal(1, Globals.GameData.Stage);
