@@ -141,7 +141,7 @@ namespace ZenleMex.Tests
         }
 
         /// <summary>Moves the cursor of the main menu from its start to the item and presses A.</summary>
-        public static void SelectMainMenuItem(int index)
+        internal static void SelectMainMenuItem(int index)
         {
             // Trial mode starts on item 1 past the disabled Full Game; the full game starts on item
             // 0 and skips the disabled Unlock Full Game (2).

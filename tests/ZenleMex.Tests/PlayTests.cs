@@ -8,7 +8,7 @@ namespace ZenleMex.Tests
     public class PlayTests
     {
         /// <summary>A 30 x 14 section with a floor on rows 12 and 13 and the starting door at column 1.</summary>
-        public static LevelWriter Flat(out SectionWriter section, int width = 30)
+        internal static LevelWriter Flat(out SectionWriter section, int width = 30)
         {
             var level = new LevelWriter("A");
             section = level.Section("S1", width, 14);
@@ -20,7 +20,7 @@ namespace ZenleMex.Tests
         static int RobotX { get { return Globals.Robot.Rectangle.X; } }
 
         /// <summary>Walks the robot until it stands still over the block column: fast, then slowly.</summary>
-        public static void WalkTo(int blockX)
+        internal static void WalkTo(int blockX)
         {
             int target = blockX * 40 + 20;
             foreach (var (stick, near) in new[] { (1f, 80), (0.4f, 2) })
@@ -35,7 +35,7 @@ namespace ZenleMex.Tests
         }
 
         /// <summary>Goes through the door the robot stands at and waits for the fade to end.</summary>
-        public static void UseDoor()
+        internal static void UseDoor()
         {
             // The robot must see B released since its last door before a new press counts.
             TheGame.Step(1);
