@@ -101,6 +101,7 @@ namespace ZenleMex.Tests
             string folder = Path.Combine(TheGame.StorageFolder, "test-level");
             string path = Path.Combine(folder, "mine.lvl");
             EndOfLevel().Save(path);
+            TheGame.ToTitle();
             TheGame.Do(() =>
             {
                 // As Program.Main sets it from the command line in a fresh game.

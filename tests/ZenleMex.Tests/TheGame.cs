@@ -29,11 +29,13 @@ namespace ZenleMex.Tests
 
         public static ECurrentMenu Menu { get { return Globals.GameMenu.CurrentMenu; } }
 
-        /// <summary>The game has asked its platform to close (Game.Exit).</summary>
+        /// <summary>The game has asked its platform to close (Game.Exit) since it was last at the title.</summary>
         public static bool Exiting
         {
-            get { return (int)Platform.GetType().GetField("_isExiting", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Platform) > 0; }
+            get { return (int)ExitCount.GetValue(Platform) > 0; }
         }
+
+        static FieldInfo ExitCount { get { return Platform.GetType().GetField("_isExiting", BindingFlags.Instance | BindingFlags.NonPublic); } }
 
         /// <summary>Waits up to five seconds for work the game does on a thread of its own.</summary>
         public static bool Eventually(Func<bool> condition)
@@ -145,6 +147,7 @@ namespace ZenleMex.Tests
                 Microsoft.Xna.Framework.GamerServices.Guide.IsTrialMode = trial;
                 Globals.TestLevelMode = null;
                 FadeToBlack.FadeToBlackStatus = EFadeToBlackStatus.Inactive;
+                ExitCount.SetValue(Platform, 0);
                 Game.ResetGame();
             });
             Step(2);
