@@ -25,6 +25,10 @@ namespace ZenleMex.Tests
             Assert.True(Globals.DemoReplayMode);
             Assert.Same(Songs.GameSongs[EGameSong.Title], Songs.CurrentSong);
             Assert.Equal(MediaState.Playing, MediaPlayer.State);
+            // demo.ris drives the robot behind the menu.
+            int x = Globals.Robot.Rectangle.X;
+            TheGame.Step(200);
+            Assert.True(Globals.Robot.Rectangle.X > x + 100);
         }
 
         [Fact]

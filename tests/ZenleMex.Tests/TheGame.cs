@@ -23,7 +23,17 @@ namespace ZenleMex.Tests
         static MethodInfo PumpEvents;
 
         public static MideNia Game;
-        public static string StorageFolder;
+        static string Storage;
+
+        /// <summary>The folder the storage stand-in uses for this run; asking for it starts the game.</summary>
+        public static string StorageFolder
+        {
+            get
+            {
+                Do(() => { });
+                return Storage;
+            }
+        }
         /// <summary>What the first start read from the storage device, which the harness seeds.</summary>
         public static int SoundVolumeBarsAtStart, HighScoresAtStart;
 
@@ -74,9 +84,9 @@ namespace ZenleMex.Tests
 
         static void Start()
         {
-            StorageFolder = Path.Combine(Path.GetTempPath(), "zenlemex-tests-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("ZENLEMEX_STORAGE", StorageFolder);
-            string container = Path.Combine(StorageFolder, Texts.GameName);
+            Storage = Path.Combine(Path.GetTempPath(), "zenlemex-tests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("ZENLEMEX_STORAGE", Storage);
+            string container = Path.Combine(Storage, Texts.GameName);
             Directory.CreateDirectory(container);
             File.WriteAllText(Path.Combine(container, "Options.dat"), "<?xml version=\"1.0\"?><CGameOptions><VibrationEnabled>true</VibrationEnabled><SoundVolumeBars>17</SoundVolumeBars><MusicVolumeBars>30</MusicVolumeBars></CGameOptions>");
             File.WriteAllText(Path.Combine(container, "HighScores.dat"), "<?xml version=\"1.0\"?><ArrayOfCGameData><CGameData><Gamertag>Seed</Gamertag><World>1</World><Stage>2</Stage><Score>500</Score></CGameData></ArrayOfCGameData>");
@@ -164,7 +174,7 @@ namespace ZenleMex.Tests
         {
             Do(() =>
             {
-                string path = Path.Combine(StorageFolder, "level.lvl");
+                string path = Path.Combine(Storage, "level.lvl");
                 level.Save(path);
                 FadeToBlack.FadeToBlackStatus = EFadeToBlackStatus.Inactive;
                 VirtualGamePad.SetLeftStick(0, 0);
