@@ -30,7 +30,8 @@ namespace ZenleMex.Tests
         {
             get
             {
-                Do(() => { });
+                if (Storage == null)
+                    Do(() => { });
                 return Storage;
             }
         }
