@@ -60,8 +60,8 @@ namespace ZenleMex.Stubs
         /// <summary>The left stick, each axis from -1 to 1, with Y up as in XNA.</summary>
         public static void SetLeftStick(float x, float y)
         {
-            SDL_JoystickSetVirtualAxis(Joystick, 0, (short)(x * short.MaxValue));
-            SDL_JoystickSetVirtualAxis(Joystick, 1, (short)(-y * short.MaxValue));
+            SDL_JoystickSetVirtualAxis(Joystick, 0, (short)(Math.Clamp(x, -1, 1) * short.MaxValue));
+            SDL_JoystickSetVirtualAxis(Joystick, 1, (short)(-Math.Clamp(y, -1, 1) * short.MaxValue));
         }
 
         static int SdlButton(Buttons button)
