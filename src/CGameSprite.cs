@@ -639,9 +639,9 @@ namespace ZenleMex
                     {
                         Globals.LevelSprites.Add(Sprite);
                     }
-                    Sounds.PlayInRectangle(Sounds.Bricks, new Rectangle(X, Y, 40, 40));
                 }
             }
+            Sounds.PlayInRectangle(Sounds.Bricks, new Rectangle(X, Y, 40, 40));
         }
 
         /// <summary>

@@ -1345,18 +1345,17 @@ namespace ZenleMex
                 bool notJump1 = false;
                 float? trampolineVelocity = null;
 
+                // Touching the bad robot knocks the player away from its centre.
+                if (Globals.LevelSectionHasBadRobot && !Globals.BadRobot.IsDead && Rectangle.Intersects(Globals.BadRobot.Rectangle))
+                {
+                    Damage(Rectangle.Center.X > Globals.BadRobot.Rectangle.Center.X);
+                }
+
                 foreach (CGameSprite Sprite in Globals.LevelSprites)
                 {
                     if (Sprite.IsDead)
                     {
                         continue;
-                    }
-
-                    // Touching the bad robot knocks the player away from its centre. This check
-                    // runs once for every living sprite in the list.
-                    if (Globals.LevelSectionHasBadRobot && !Globals.BadRobot.IsDead && Rectangle.Intersects(Globals.BadRobot.Rectangle))
-                    {
-                        Damage(Rectangle.Center.X > Globals.BadRobot.Rectangle.Center.X);
                     }
 
                     if (Rectangle.Intersects(Sprite.Rectangle))

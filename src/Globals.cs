@@ -565,8 +565,7 @@ namespace ZenleMex
             using (StorageContainer container = MyStorageDevice.Device.OpenContainer(Texts.GameName))
             {
                 FileName = Path.Combine(container.Path, FileName);
-                // If Deserialize throws, the stream is left unclosed until collected.
-                FileStream fileStream = File.OpenRead(FileName);
+                using FileStream fileStream = File.OpenRead(FileName);
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(t));
 
                 ObjectToDeserialize = (t)xmlSerializer.Deserialize(fileStream);
@@ -588,7 +587,7 @@ namespace ZenleMex
                 using (StorageContainer container = MyStorageDevice.Device.OpenContainer(Texts.GameName))
                 {
                     FileName = Path.Combine(container.Path, FileName);
-                    FileStream fileStream = File.Create(FileName);
+                    using FileStream fileStream = File.Create(FileName);
                     XmlSerializer xmlSerializer = new XmlSerializer(ObjectToSerialize.GetType());
 
                     xmlSerializer.Serialize(fileStream, ObjectToSerialize);
@@ -693,21 +692,24 @@ namespace ZenleMex
             {
                 if (GameData.Score > Globals.HighScores[i].Score)
                 {
-                    Globals.HighScores.Insert(i, GameData);
-                    // Keeps at most ten entries by dropping the lowest.
-                    if (Globals.HighScores.Count > 10)
+                    // The list is serialized on another thread, so it is changed under the
+                    // save's lock.
+                    lock (SerializeToFileLock)
                     {
-                        Globals.HighScores.RemoveAt(Globals.HighScores.Count - 1);
+                        Globals.HighScores.Insert(i, GameData);
+                        // Keeps at most ten entries by dropping the lowest.
+                        if (Globals.HighScores.Count > 10)
+                        {
+                            Globals.HighScores.RemoveAt(Globals.HighScores.Count - 1);
+                        }
                     }
-                    // The list is serialized on another thread while the game may keep changing
-                    // it.
                     RunInTheBackground(new ThreadStart(SaveHighScores));
                     return true;
                 }
             }
             if (Globals.HighScores.Count < 10)
             {
-                Globals.HighScores.Add(GameData);
+                lock (SerializeToFileLock) { Globals.HighScores.Add(GameData); }
                 RunInTheBackground(new ThreadStart(SaveHighScores));
                 return true;
             }

@@ -506,7 +506,7 @@ namespace ZenleMex
                                 // SetSpriteLocationFromBlockLocation can use it and clear it. Only
                                 // the first sprite placed after this read gets the 20-pixel shift;
                                 // the child lights created after it do not.
-                                PutRightNextSprite = MyReader.ReadBoolean();
+                                bool MyPutRight = PutRightNextSprite = MyReader.ReadBoolean();
                                 CGameSprite MySprite2 = null;
                                 CGameSprite MySprite3 = null;
 
@@ -527,7 +527,7 @@ namespace ZenleMex
 
                                 // The flag read earlier is kept on the sprite, because the static
                                 // flag has already been cleared by the time placement finishes.
-                                MySprite.PutRight = PutRightNextSprite;
+                                MySprite.PutRight = MyPutRight;
 
                                 switch (MySprite.Code)
                                 {
