@@ -38,7 +38,7 @@ namespace ZenleMex
 
             // One roll per frame drives both turning and jumping: 15 or 16 turns (about 1 in 30),
             // 0 starts a jump (1 in 60).
-            int RxSnd =  Globals.Random.Next(0, 60);
+            int RxMove =  Globals.Random.Next(0, 60);
             // Fires on average once every RandomFramesBetweenShots frames once the wait has run
             // out; Random.Next throws if the bound is below zero.
             int RxShot = Globals.Random.Next(0, RandomFramesBetweenShots);
@@ -46,21 +46,21 @@ namespace ZenleMex
             if (RxShot == 0 && WaitFramesBeforeShooting <= 0)
                 InputState.Fire = true;
 
-            if (RxSnd == 15 || RxSnd == 16)
+            if (RxMove == 15 || RxMove == 16)
             {
                 // No turning while rising, so the robot does not reverse in the middle of a jump.
                 if (Globals.BadRobot.VerticalVelocity >= 0)
                     GoRight = !GoRight;
             }
 
-            if (RxSnd == 0 && Globals.BadRobot.VerticalVelocity == 0)
+            if (RxMove == 0 && Globals.BadRobot.VerticalVelocity == 0)
                 InputState.Jump = true;
 
             // Holding jump while rising keeps the jump going; a roll of 1 drops it, cutting the
             // jump short at random.
             if (Globals.BadRobot.VerticalVelocity < 0)
             {
-                if (RxSnd != 1)
+                if (RxMove != 1)
                     InputState.Jump = true;
             }
 

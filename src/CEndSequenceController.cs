@@ -153,9 +153,8 @@ namespace ZenleMex
                 case 9:
                     CurrentSprite = (CGameSprite)GameElements.GetGameSpriteByCode(ESpriteCode.Submarine).Clone();
                     CurrentSprite.Rectangle.Y = Globals.Block2PixelY(12) + (int) CurrentSprite.ImageOffset.Y;
-                    // Uses the Y block conversion for an X position, two blocks past the level
-                    // width, so it starts offscreen right.
-                    CurrentSprite.Rectangle.X = Globals.Block2PixelY(Globals.LevelWidth + 2);
+                    // Two blocks past the level width, so it starts offscreen right.
+                    CurrentSprite.Rectangle.X = Globals.Block2PixelX(Globals.LevelWidth + 2);
                     CurrentSprite.HorizontalVelocity = -1f;
                     CurrentSprite.IgnoreLeftAndRightSafeArea = true;
                     Globals.LevelSprites.Add(CurrentSprite);

@@ -717,10 +717,10 @@ namespace ZenleMex
                 Int32 TempButtonBWidth = GetButtonWithStringWidth(TempButtonBString);
                 // Both buttons are centered as a group, with 100 pixels between them.
                 Int32 TempWhiteSpace = (PanelRectangle.Width - TempButtonAWidth - TempButtonBWidth - TempSeparationBetweenButtons) / 2;
-                Int32 TempTempX = PanelRectangle.X + TempWhiteSpace;
-                DrawButtonWithString(MySpriteBatch, Textures.ButtonA, TempButtonAString, false, new Vector2(TempTempX, Globals.Block2PixelY(TempReferenceY)));
-                TempTempX = PanelRectangle.Right - TempWhiteSpace - TempButtonBWidth;
-                DrawButtonWithString(MySpriteBatch, Textures.ButtonB, TempButtonBString, false, new Vector2(TempTempX, Globals.Block2PixelY(TempReferenceY)));
+                Int32 TempButtonX = PanelRectangle.X + TempWhiteSpace;
+                DrawButtonWithString(MySpriteBatch, Textures.ButtonA, TempButtonAString, false, new Vector2(TempButtonX, Globals.Block2PixelY(TempReferenceY)));
+                TempButtonX = PanelRectangle.Right - TempWhiteSpace - TempButtonBWidth;
+                DrawButtonWithString(MySpriteBatch, Textures.ButtonB, TempButtonBString, false, new Vector2(TempButtonX, Globals.Block2PixelY(TempReferenceY)));
             }
 
             //Credits menu
@@ -738,8 +738,8 @@ namespace ZenleMex
 
                 Int32 TempButtonWidth = GetButtonWithStringWidth(Texts.Back);
                 Int32 TempWhiteSpace = (PanelRectangle.Width - TempButtonWidth) / 2;
-                Int32 TempTempX = PanelRectangle.X + TempWhiteSpace;
-                DrawButtonWithString(MySpriteBatch, Textures.ButtonB, Texts.Back, false, new Vector2(TempTempX, Globals.Block2PixelY(PanelBlockY + PanelBlockHeight - 1)));
+                Int32 TempButtonX = PanelRectangle.X + TempWhiteSpace;
+                DrawButtonWithString(MySpriteBatch, Textures.ButtonB, Texts.Back, false, new Vector2(TempButtonX, Globals.Block2PixelY(PanelBlockY + PanelBlockHeight - 1)));
             }
 
             //Game Over Menu
@@ -783,8 +783,8 @@ namespace ZenleMex
                 if (GameCompletedMenuHasNewHighScore) { DrawStringWithShadow(MySpriteBatch, Texts.NewHighScoreNotice, new Vector2((PanelRectangle.Left + 40), Globals.Block2PixelY(PanelBlockY + 5)), TextColor); }
                 Int32 TempButtonWidth = GetButtonWithStringWidth(Texts.ReturnToMainMenu);
                 Int32 TempWhiteSpace = (PanelRectangle.Width - TempButtonWidth) / 2;
-                Int32 TempTempX = PanelRectangle.X + TempWhiteSpace;
-                DrawButtonWithString(MySpriteBatch, Textures.ButtonA, Texts.ReturnToMainMenu, false, new Vector2(TempTempX, Globals.Block2PixelY(PanelBlockY + PanelBlockHeight - 1)));
+                Int32 TempButtonX = PanelRectangle.X + TempWhiteSpace;
+                DrawButtonWithString(MySpriteBatch, Textures.ButtonA, Texts.ReturnToMainMenu, false, new Vector2(TempButtonX, Globals.Block2PixelY(PanelBlockY + PanelBlockHeight - 1)));
             }
 
             //Level Completed Menu
@@ -805,8 +805,8 @@ namespace ZenleMex
                 //Continue button
                 Int32 TempButtonWidth = GetButtonWithStringWidth(Texts.LevelCompletedMenu_Continue);
                 Int32 TempWhiteSpace = (PanelRectangle.Width - TempButtonWidth) / 2;
-                Int32 TempTempX = PanelRectangle.X + TempWhiteSpace;                
-                DrawButtonWithString(MySpriteBatch, Textures.ButtonA, Texts.LevelCompletedMenu_Continue, LevelCompleteMenu_ContinueDisabled, new Vector2(TempTempX, Globals.Block2PixelY(TempY + 3)));
+                Int32 TempButtonX = PanelRectangle.X + TempWhiteSpace;                
+                DrawButtonWithString(MySpriteBatch, Textures.ButtonA, Texts.LevelCompletedMenu_Continue, LevelCompleteMenu_ContinueDisabled, new Vector2(TempButtonX, Globals.Block2PixelY(TempY + 3)));
             }
         }
 
@@ -832,12 +832,12 @@ namespace ZenleMex
             DrawSmallStringWithShadowCenteredInPoint(MySpriteBatch, Texts.ControllerDescription_B1, TempButtonBLocation, TempControllerDescriptionTextColor);
             DrawSmallStringWithShadowCenteredInPoint(MySpriteBatch, Texts.ControllerDescription_B2, TempButtonBLocation2, TempControllerDescriptionTextColor);
 
-            String TempStringM; Vector2 TempStringLocation; Vector2 TempTitle;
+            String TempLevelText; Vector2 TempStringLocation; Vector2 TempTitle;
 
             //Level selected
-            TempStringM = Globals.GameData.World != 0 ? Texts.Level + " " + Globals.GameData.World + "-" + Globals.GameData.Stage : Texts.MainMenu_DemoLevel;
-            TempStringLocation = new Vector2(TempXOffset + 20 + Convert.ToInt32((580.0f - Textures.MenuSpriteFont.MeasureString(TempStringM).X) / 2.0f), Globals.Block2PixelY(4 - 1));
-            DrawStringWithShadow(MySpriteBatch, TempStringM, TempStringLocation, new Color(202, 213, 231));
+            TempLevelText = Globals.GameData.World != 0 ? Texts.Level + " " + Globals.GameData.World + "-" + Globals.GameData.Stage : Texts.MainMenu_DemoLevel;
+            TempStringLocation = new Vector2(TempXOffset + 20 + Convert.ToInt32((580.0f - Textures.MenuSpriteFont.MeasureString(TempLevelText).X) / 2.0f), Globals.Block2PixelY(4 - 1));
+            DrawStringWithShadow(MySpriteBatch, TempLevelText, TempStringLocation, new Color(202, 213, 231));
 
             //Draw an small version of name
             TempTitle = new Vector2(TempXOffset + 20 + (580 - Textures.TitleSmall.Width) / 2, TempStringLocation.Y - Textures.TitleSmall.Height + 15);
@@ -1273,12 +1273,12 @@ namespace ZenleMex
                     Globals.GameData.Stage = TempStage;
                     // The completed flag from before this run is passed to AddHighScoreAndSave, so
                     // it can tell a first completion from a replay of a finished game.
-                    Boolean TempBoolean = Globals.GameData.GameCompleted;
+                    Boolean TempGamePreviouslyCompleted = Globals.GameData.GameCompleted;
                     Globals.GameData.GameCompleted = true;                                        
                     // The slot is saved with GameCompleted set before the high score is added.
                     // Loading this slot later opens the level selector.
                     Globals.SaveSavedGames();
-                    GameCompletedMenuHasNewHighScore = Globals.AddHighScoreAndSave(Globals.GameData, TempBoolean);
+                    GameCompletedMenuHasNewHighScore = Globals.AddHighScoreAndSave(Globals.GameData, TempGamePreviouslyCompleted);
                     DisableMenu();
                     Globals.GameInstance.StartEndSequence();                    
                     return;

@@ -547,8 +547,8 @@ namespace ZenleMex
             {
                 // Rolling spin: the angle step is velocity / half width. Example: width 40 and
                 // speed 2 gives 0.1 radians per frame; brick pieces spin half as fast.
-                double circumference = (float)(Rectangle.Width / 2);
-                double rotations = circumference * HorizontalVelocity / Math.Pow(circumference, 2);
+                double radius = (float)(Rectangle.Width / 2);
+                double rotations = radius * HorizontalVelocity / Math.Pow(radius, 2);
                 if (this.Code == ESpriteCode.BrokenBlockPiece)
                 {
                     rotations = rotations / 2;
@@ -1848,19 +1848,19 @@ namespace ZenleMex
                                         {
                                             if (Rectangle.Center.X >= b.Rectangle.X && Rectangle.Center.X <= b.Rectangle.Right)
                                             {
-                                                int HalfHeight;
+                                                int DistanceAlongSlope;
                                                 if ((b.IsSolid == ESolid.SlopeLeft1) || (b.IsSolid == ESolid.SlopeLeft2))
                                                 {
-                                                    HalfHeight = Rectangle.Center.X - b.Rectangle.X;
+                                                    DistanceAlongSlope = Rectangle.Center.X - b.Rectangle.X;
                                                     // The slope surface Y at the drop's centre. The
                                                     // slope rises half as fast as X, and the "1"
                                                     // variants sit 20 pixels higher.
-                                                    YNew = b.Rectangle.Bottom - HalfHeight / 2 - ((b.IsSolid == ESolid.SlopeLeft1) ? 20 : 0);
+                                                    YNew = b.Rectangle.Bottom - DistanceAlongSlope / 2 - ((b.IsSolid == ESolid.SlopeLeft1) ? 20 : 0);
                                                 }
                                                 else
                                                 {
-                                                    HalfHeight = b.Rectangle.Right - Rectangle.Center.X;
-                                                    YNew = b.Rectangle.Bottom - HalfHeight / 2 - ((b.IsSolid == ESolid.SlopeRight1) ? 20 : 0);
+                                                    DistanceAlongSlope = b.Rectangle.Right - Rectangle.Center.X;
+                                                    YNew = b.Rectangle.Bottom - DistanceAlongSlope / 2 - ((b.IsSolid == ESolid.SlopeRight1) ? 20 : 0);
                                                 }
                                                 // Once the drop reaches the surface it is set on top
                                                 // of it and removed on the next update.

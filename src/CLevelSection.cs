@@ -113,24 +113,24 @@ namespace ZenleMex
       /// </summary>
       public CLevelSection DeepCopy()
       {
-         int TXIndex, TYIndex, TZIndex;
+         int TLayerIndex, TXIndex, TYIndex;
          CLevelSection TLevelSection = (CLevelSection)MemberwiseClone();
          // GetUpperBound plus one gives each dimension's length, so the copy has the same shape;
          // Blocks must not be null.
          TLevelSection.Blocks = new CGameBlock[Blocks.GetUpperBound(0) + 1, Blocks.GetUpperBound(1) + 1, Blocks.GetUpperBound(2) + 1];
-         for (TXIndex = 0; TXIndex <= Blocks.GetUpperBound(0); TXIndex++)
+         for (TLayerIndex = 0; TLayerIndex <= Blocks.GetUpperBound(0); TLayerIndex++)
          {
-            for (TYIndex = 0; TYIndex <= Blocks.GetUpperBound(1); TYIndex++)
+            for (TXIndex = 0; TXIndex <= Blocks.GetUpperBound(1); TXIndex++)
             {
-               for (TZIndex = 0; TZIndex <= Blocks.GetUpperBound(2); TZIndex++)
+               for (TYIndex = 0; TYIndex <= Blocks.GetUpperBound(2); TYIndex++)
                {
-                  if (Blocks[TXIndex, TYIndex, TZIndex] != null)
+                  if (Blocks[TLayerIndex, TXIndex, TYIndex] != null)
                   {
-                     TLevelSection.Blocks[TXIndex, TYIndex, TZIndex] = (CGameBlock)Blocks[TXIndex, TYIndex, TZIndex].Clone();
+                     TLevelSection.Blocks[TLayerIndex, TXIndex, TYIndex] = (CGameBlock)Blocks[TLayerIndex, TXIndex, TYIndex].Clone();
                   }
                   else
                   {
-                     TLevelSection.Blocks[TXIndex, TYIndex, TZIndex] = null;
+                     TLevelSection.Blocks[TLayerIndex, TXIndex, TYIndex] = null;
                   }
                }
             }

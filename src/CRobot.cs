@@ -739,29 +739,29 @@ namespace ZenleMex
                     {
                         if (BlockBehind.IsSolid == ESolid.Yes && BlockBehind.Rectangle.Intersects(new Rectangle(Convert.ToInt32(TestX), Convert.ToInt32(Position.Y), Width, Height)))
                         {
-                            bool DoJump = true;
+                            bool IsWall = true;
                             // A wall block is not treated as a wall when a slope that leads onto
                             // it overlaps the robot. This lets the robot walk from a slope onto
                             // the flat block at its top.
                             if (Globals.LevelBlocksFilter(blockx - 1, blocky) != null && Globals.LevelBlocks[1, blockx - 1, blocky].IsSolid == ESolid.SlopeLeft1 && Globals.LevelBlocks[1, blockx - 1, blocky].Rectangle.Intersects(new Rectangle(Convert.ToInt32(TestX), Convert.ToInt32(Position.Y), Width, Height)))
                             {
-                                DoJump = false;
+                                IsWall = false;
                             }
                             if (Globals.LevelBlocksFilter(blockx + 1, blocky) != null && Globals.LevelBlocks[1, blockx + 1, blocky].IsSolid == ESolid.SlopeRight1 && Globals.LevelBlocks[1, blockx + 1, blocky].Rectangle.Intersects(new Rectangle(Convert.ToInt32(TestX), Convert.ToInt32(Position.Y), Width, Height)))
                             {
-                                DoJump = false;
+                                IsWall = false;
                             }
 
                             if (Globals.LevelBlocksFilter(blockx - 1, blocky) != null && Globals.LevelBlocks[1, blockx - 1, blocky].IsSolid == ESolid.SlopeTopRight2 && Globals.LevelBlocks[1, blockx - 1, blocky].Rectangle.Intersects(new Rectangle(Convert.ToInt32(TestX), Convert.ToInt32(Position.Y), Width, Height)))
                             {
-                                DoJump = false;
+                                IsWall = false;
                             }
                             if (Globals.LevelBlocksFilter(blockx + 1, blocky) != null && Globals.LevelBlocks[1, blockx + 1, blocky].IsSolid == ESolid.SlopeTopLeft2 && Globals.LevelBlocks[1, blockx + 1, blocky].Rectangle.Intersects(new Rectangle(Convert.ToInt32(TestX), Convert.ToInt32(Position.Y), Width, Height)))
                             {
-                                DoJump = false;
+                                IsWall = false;
                             }
 
-                            if (DoJump)
+                            if (IsWall)
                             {
                                 // Se choca con la izquierda
                                 if (HorizontalVelocity < 0)
@@ -1342,7 +1342,7 @@ namespace ZenleMex
                 }
 
                 bool IsResetInfoScreen = true;
-                bool notJump1 = false;
+                bool TankStomped = false;
                 float? trampolineVelocity = null;
 
                 // Touching the bad robot knocks the player away from its centre.
@@ -1430,7 +1430,7 @@ namespace ZenleMex
                                 {
                                     Sprite.Kill(true);
                                     Position.Y = Sprite.Rectangle.Y - Height;
-                                    notJump1 = true;
+                                    TankStomped = true;
 
                                     HorizontalVelocityBeforeJumping = Math.Abs(HorizontalVelocity);
                                     HorizontalVelocityBeforeFalling = Math.Abs(HorizontalVelocity);
@@ -1596,7 +1596,7 @@ namespace ZenleMex
                 }
                 // Stomp and trampoline bounces are applied after the loop so that later sprites
                 // cannot overwrite them. A stomp with jump held gives -15.75; without it, -10.5.
-                if (notJump1)
+                if (TankStomped)
                 {
                     AllowJump = false;
                     JumpButtonPressed = true;

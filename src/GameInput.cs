@@ -203,9 +203,9 @@ namespace ZenleMex
                 return;
 
 
-            using (GZipStream MyGZipStreamWithUniCode = new GZipStream(File.OpenRead(MyFileName), System.IO.Compression.CompressionMode.Decompress))
+            using (GZipStream MyGZipStream = new GZipStream(File.OpenRead(MyFileName), System.IO.Compression.CompressionMode.Decompress))
             {
-                using (BinaryReader MyReader = new BinaryReader(MyGZipStreamWithUniCode))
+                using (BinaryReader MyReader = new BinaryReader(MyGZipStream))
                 {
                     int MyCount = MyReader.ReadInt32();
 
@@ -280,17 +280,17 @@ namespace ZenleMex
             String MyFilename = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(Globals.TestLevelMode)), "demo.ris");
 
             FileStream MyFileStream = System.IO.File.Create(MyFilename);
-            GZipStream MyGZipStreamWithUniCode = new GZipStream(MyFileStream, CompressionMode.Compress);
-            MyGZipStreamWithUniCode.Write(MyMemoryStream.ToArray(), 0, (int)MyMemoryStream.Length);
+            GZipStream MyGZipStream = new GZipStream(MyFileStream, CompressionMode.Compress);
+            MyGZipStream.Write(MyMemoryStream.ToArray(), 0, (int)MyMemoryStream.Length);
 
 
 
             // The gzip stream must be closed to flush its compressed trailer; without it the file
             // cannot be fully read back.
             MyWriter.Close();
-            MyGZipStreamWithUniCode.Close();
+            MyGZipStream.Close();
             MyMemoryStream.Dispose();
-            MyGZipStreamWithUniCode.Dispose();
+            MyGZipStream.Dispose();
         }
     }
 

@@ -285,23 +285,23 @@ namespace ZenleMex
         public static void MakeSpritesJump(CGameBlock SourceBlock, float SpritesNewVerticalVelocity)
         {
             Rectangle MyRectangle;
-            Boolean MySprite;
+            Boolean SpriteCanJump;
             foreach (CGameSprite MyGameSprite in Globals.LevelSprites)
             {
-                MySprite = false;
+                SpriteCanJump = false;
                 switch (MyGameSprite.Code)
                 {
                     case ESpriteCode.Tank:
                     case ESpriteCode.ShooterTank:
                     case ESpriteCode.SpikesTank:
                     case ESpriteCode.RollingSpikesBall:
-                        MySprite = true;
+                        SpriteCanJump = true;
                         break;
                 }
 
-                if (MyGameSprite.IsBonus) { MySprite = true; }
+                if (MyGameSprite.IsBonus) { SpriteCanJump = true; }
 
-                if (MySprite)
+                if (SpriteCanJump)
                 {
                     // One pixel taller than the sprite so a sprite resting exactly on the block
                     // counts as touching it.

@@ -903,8 +903,8 @@ namespace ZenleMex
                     case ESpriteCode.LeverRed:
                     case ESpriteCode.LeverGreen:
                     case ESpriteCode.LeverYellow:
-                        CGameSprite BlockLight = AddSpritePixel(LevelSection, ESpriteCode.LeverLight, MySprite.Rectangle.X + 32, MySprite.Rectangle.Y + 19);
-                        BlockLight.SourceSprite = MySprite;
+                        CGameSprite LeverLight = AddSpritePixel(LevelSection, ESpriteCode.LeverLight, MySprite.Rectangle.X + 32, MySprite.Rectangle.Y + 19);
+                        LeverLight.SourceSprite = MySprite;
                         break;
                 }
 
@@ -1256,7 +1256,7 @@ namespace ZenleMex
             // Y vertical camera
             if (Globals.CameraYFixed)
             {
-                bool RobotIsInsideCameraArea;
+                bool RobotFallingBelowCameraArea;
 
                 // In fixed-camera sections the view snaps to 560-pixel screens. CameraNewY becomes
                 // the top of the screen band holding the robot's centre; a centre at 700 gives 0 →
@@ -1290,38 +1290,38 @@ namespace ZenleMex
 
                 if (Globals.CameraY != Globals.CameraNewY && !Globals.GamePaused)
                 {
-                    RobotIsInsideCameraArea = false;
+                    RobotFallingBelowCameraArea = false;
                     // The target scroll speed is 10 pixels per update. A robot already falling
                     // faster than that and below the view sets the speed instead, so it cannot
                     // fall off screen.
-                    float MypositiveVelocityValue = 10f;
+                    float TargetCameraVelocity = 10f;
 
                     if (!Globals.Robot.IsDead
                         && Globals.Robot.Rectangle.Y + Globals.Robot.Rectangle.Height / 2 > Globals.CameraY + 560
-                        && Globals.Robot.VerticalVelocity > MypositiveVelocityValue)
+                        && Globals.Robot.VerticalVelocity > TargetCameraVelocity)
                     {
-                        MypositiveVelocityValue = Globals.Robot.VerticalVelocity;
-                        RobotIsInsideCameraArea = true;
+                        TargetCameraVelocity = Globals.Robot.VerticalVelocity;
+                        RobotFallingBelowCameraArea = true;
                     }
 
                     // When within 100 pixels of the target, the speed target drops to 2 so the
                     // camera settles gently.
-                    if (!RobotIsInsideCameraArea && Math.Abs(Convert.ToInt32(Globals.CameraY) - Globals.CameraNewY) < 100)
+                    if (!RobotFallingBelowCameraArea && Math.Abs(Convert.ToInt32(Globals.CameraY) - Globals.CameraNewY) < 100)
                     {
                         // Sharper movement is performed when the robot is near the move area, in precision jumps
-                        MypositiveVelocityValue = 2;
+                        TargetCameraVelocity = 2;
                     }
 
                     // Compared with the moving position rather than CameraY, so the sign reflects
                     // the current direction of travel.
                     if (Globals.CameraNewY < CameraYMoving)
                     {
-                        MypositiveVelocityValue = -MypositiveVelocityValue;
+                        TargetCameraVelocity = -TargetCameraVelocity;
                     }
 
-                    if (CameraVelocity < MypositiveVelocityValue)
+                    if (CameraVelocity < TargetCameraVelocity)
                     {
-                        if (RobotIsInsideCameraArea)
+                        if (RobotFallingBelowCameraArea)
                         {
                             CameraVelocity += Globals.Robot.VerticalVelocity - 1;
                         }
@@ -1333,11 +1333,11 @@ namespace ZenleMex
                         }
                     }
 
-                    if (CameraVelocity > MypositiveVelocityValue)
+                    if (CameraVelocity > TargetCameraVelocity)
                     {
-                        if (RobotIsInsideCameraArea)
+                        if (RobotFallingBelowCameraArea)
                         {
-                            CameraVelocity = MypositiveVelocityValue;
+                            CameraVelocity = TargetCameraVelocity;
                         }
                         else
                         {
@@ -1774,9 +1774,9 @@ namespace ZenleMex
                 if (Globals.InGameFadeToBlackFull)
                     Height += 40;
 
-                Rectangle Origin = new Rectangle(0, 0, 1200, Height);
+                Rectangle FadeRectangle = new Rectangle(0, 0, 1200, Height);
 
-                MySpriteBatch.Draw(Textures.Black, Origin, null, new Color((byte)0, (byte)0, (byte)0, MyAlpha));
+                MySpriteBatch.Draw(Textures.Black, FadeRectangle, null, new Color((byte)0, (byte)0, (byte)0, MyAlpha));
             }
         }
 
