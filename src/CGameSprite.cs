@@ -444,7 +444,7 @@ namespace ZenleMex
                                     }
                                 }
                             }
-                            this.DrawAngle = (double)this.Angle * Math.PI / 180d;
+                            this.DrawAngle = this.Angle * Math.PI / 180d;
                         }
                         else
                         {
@@ -547,7 +547,7 @@ namespace ZenleMex
             {
                 // Rolling spin: the angle step is velocity / half width. Example: width 40 and
                 // speed 2 gives 0.1 radians per frame; brick pieces spin half as fast.
-                double radius = (float)(Rectangle.Width / 2);
+                double radius = Rectangle.Width / 2;
                 double rotations = radius * HorizontalVelocity / Math.Pow(radius, 2);
                 if (this.Code == ESpriteCode.BrokenBlockPiece)
                 {
@@ -563,8 +563,8 @@ namespace ZenleMex
 
             if (Visible)
             {
-                int x = Convert.ToInt32(this.Rectangle.X);
-                int y = Convert.ToInt32(this.Rectangle.Y);
+                int x = this.Rectangle.X;
+                int y = this.Rectangle.Y;
 
                 // These sprites rotate about their centre, so the draw position is shifted by
                 // Origin to keep the top-left where it was.

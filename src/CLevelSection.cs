@@ -179,9 +179,7 @@ namespace ZenleMex
                {
                   foreach (SOriginalAndClonedSprite TOriginalAndClonedSprite2 in TOriginalAndClonedSprites)
                   {
-                     // The casts to object force a reference comparison, so any overloaded
-                     // equality is not used.
-                     if ((object)TOriginalAndClonedSprite2.Original == (object)TOriginalIlluminationSprite.SourceSprite)
+                     if (TOriginalAndClonedSprite2.Original == TOriginalIlluminationSprite.SourceSprite)
                      {
                         TIlluminationSprite.SourceSprite = TOriginalAndClonedSprite2.Cloned;
                         break;

@@ -847,12 +847,12 @@ namespace ZenleMex
                                     case EBlockCode.BeltRLeft:
                                     case EBlockCode.BeltRCenter:
                                     case EBlockCode.BeltRRight:
-                                        platformHorizontalDisplace = Convert.ToInt32(2f);
+                                        platformHorizontalDisplace = 2;
                                         break;
                                     case EBlockCode.BeltLLeft:
                                     case EBlockCode.BeltLCenter:
                                     case EBlockCode.BeltLRight:
-                                        platformHorizontalDisplace = Convert.ToInt32(-2f);
+                                        platformHorizontalDisplace = -2;
                                         break;
                                 }
                             }

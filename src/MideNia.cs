@@ -1815,7 +1815,7 @@ namespace ZenleMex
                 {
                     // Outside darkness the submarine light is doubled to alpha 140; 70 × 2 stays
                     // within the byte range.
-                    MySprite.Draw(MySpriteBatch, Globals.CameraX, Globals.CameraY.Value, (MySprite.Code == ESpriteCode.SubmarineLight && !Globals.Darkness) ? new Color(ItemIlluminationColor.R, ItemIlluminationColor.G, ItemIlluminationColor.B, (byte)((int)(ItemIlluminationColor.A) * IlluminationMultiplicator)) : ItemIlluminationColor);
+                    MySprite.Draw(MySpriteBatch, Globals.CameraX, Globals.CameraY.Value, (MySprite.Code == ESpriteCode.SubmarineLight && !Globals.Darkness) ? new Color(ItemIlluminationColor.R, ItemIlluminationColor.G, ItemIlluminationColor.B, (byte)(ItemIlluminationColor.A * IlluminationMultiplicator)) : ItemIlluminationColor);
                 }
             }
 
