@@ -832,7 +832,7 @@ namespace ZenleMex
             DrawSmallStringWithShadowCenteredInPoint(MySpriteBatch, Texts.ControllerDescription_B1, TempButtonBLocation, TempControllerDescriptionTextColor);
             DrawSmallStringWithShadowCenteredInPoint(MySpriteBatch, Texts.ControllerDescription_B2, TempButtonBLocation2, TempControllerDescriptionTextColor);
 
-            String TempLevelText; Vector2 TempStringLocation; Vector2 TempTitle;
+            String TempLevelText; Vector2 TempStringLocation;
 
             //Level selected
             TempLevelText = Globals.GameData.World != 0 ? Texts.Level + " " + Globals.GameData.World + "-" + Globals.GameData.Stage : Texts.MainMenu_DemoLevel;
@@ -840,8 +840,7 @@ namespace ZenleMex
             DrawStringWithShadow(MySpriteBatch, TempLevelText, TempStringLocation, new Color(202, 213, 231));
 
             //Draw an small version of name
-            TempTitle = new Vector2(TempXOffset + 20 + (580 - Textures.TitleSmall.Width) / 2, TempStringLocation.Y - Textures.TitleSmall.Height + 15);
-            MySpriteBatch.Draw(Textures.TitleSmall, TempTitle, Color.White);
+            MySpriteBatch.Draw(Textures.TitleSmall, new Vector2(TempXOffset + 20 + (580 - Textures.TitleSmall.Width) / 2, TempStringLocation.Y - Textures.TitleSmall.Height + 15), Color.White);
                         
             //Menu buttons
             Boolean TempFirstLoad = false;
@@ -1258,10 +1257,9 @@ namespace ZenleMex
             // Stage is advanced before the file check because GetLevelFileString reads the current
             // world and stage from GameData.
             Globals.GameData.Stage++;
-            Boolean TempLevelExists = System.IO.File.Exists(Globals.GetLevelFileString());
 
             //If level does not already exists…
-            if (!TempLevelExists) 
+            if (!System.IO.File.Exists(Globals.GetLevelFileString())) 
             {
                 //Try to load level in next world initial stage
                 Globals.GameData.World++;

@@ -1246,8 +1246,7 @@ namespace ZenleMex
                 // it, with the robot's bottom plus ImageOffset.Y equal to the block's Y.
                 if (Code == ESpriteCode.FallingBlockFloor && FallingBlockWaitBeforeFalling == 0 && Rectangle.Intersects(RobotRect))
                 {
-                    Rectangle r = Globals.Robot.Rectangle;
-                    if (r.Bottom + ImageOffset.Y == Rectangle.Y)
+                    if (Globals.Robot.Rectangle.Bottom + ImageOffset.Y == Rectangle.Y)
                     {
                         FallingBlockWaitBeforeFalling = 1;
                     }

@@ -1846,8 +1846,7 @@ namespace ZenleMex
             int FramesByAnimation = Texture.Width / 40;
 
             Rectangle WalkRectangle;
-            int transparency = 255 - 255 * UsingEndDoorTransparencyLevel / 30;
-            TextureColor.A = (byte)transparency;
+            TextureColor.A = (byte)(255 - 255 * UsingEndDoorTransparencyLevel / 30);
             if (Texture == WalkTexture || Texture == LeftSlopeTexture || Texture == RightSlopeTexture)
             {
                 if (HorizontalVelocity != 0 && !Globals.GamePaused)

@@ -47,9 +47,7 @@ namespace ZenleMex
                 if (FadeToBlackAlpha > 255)
                     FadeToBlackAlpha = 255;
 
-                byte MyFadeToBlackAlpha = Convert.ToByte(FadeToBlackAlpha);
-
-                MySpriteBatch.Draw(Textures.Black, new Rectangle(0, 0, 1200, 600), null, new Color((byte)0, (byte)0, (byte)0, MyFadeToBlackAlpha), 0, new Vector2(0, 0), SpriteEffects.None, 0);
+                MySpriteBatch.Draw(Textures.Black, new Rectangle(0, 0, 1200, 600), null, new Color((byte)0, (byte)0, (byte)0, Convert.ToByte(FadeToBlackAlpha)), 0, new Vector2(0, 0), SpriteEffects.None, 0);
             }
         }
 

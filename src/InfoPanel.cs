@@ -78,8 +78,7 @@ namespace ZenleMex
          {
             if (FI.IsLiteral)
             {
-               EInfoPanelBitmap EInfoPanelBitmapValue = (EInfoPanelBitmap)FI.GetValue(null);
-               Textures.Add(EInfoPanelBitmapValue, Content.Load<Texture2D>(FI.Name));
+               Textures.Add((EInfoPanelBitmap)FI.GetValue(null), Content.Load<Texture2D>(FI.Name));
             }
          }
 

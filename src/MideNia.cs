@@ -343,8 +343,7 @@ namespace ZenleMex
                                             // A question block is followed in the stream by the
                                             // bonus sprite code and its direction flag, in that
                                             // order.
-                                            ESpriteCode BlockBonus = (ESpriteCode)MyReader.ReadInt32();
-                                            MyLevelSection.Blocks[LayerIndex, x, y].BonusCode = BlockBonus;
+                                            MyLevelSection.Blocks[LayerIndex, x, y].BonusCode = (ESpriteCode)MyReader.ReadInt32();
                                             MyLevelSection.Blocks[LayerIndex, x, y].BonusGoRight = MyReader.ReadBoolean();
                                             break;
 
@@ -1767,16 +1766,13 @@ namespace ZenleMex
                 {
                     BlackBackgroundAlpha = 255;
                 }
-                byte MyAlpha = (byte)BlackBackgroundAlpha;
 
                 int Height = 560;
                 // A full fade also covers the 40-pixel scoreboard row below the playfield.
                 if (Globals.InGameFadeToBlackFull)
                     Height += 40;
 
-                Rectangle FadeRectangle = new Rectangle(0, 0, 1200, Height);
-
-                MySpriteBatch.Draw(Textures.Black, FadeRectangle, null, new Color((byte)0, (byte)0, (byte)0, MyAlpha));
+                MySpriteBatch.Draw(Textures.Black, new Rectangle(0, 0, 1200, Height), null, new Color((byte)0, (byte)0, (byte)0, (byte)BlackBackgroundAlpha));
             }
         }
 
@@ -2251,8 +2247,7 @@ namespace ZenleMex
             {
                 // The bad robot is driven by its AI only until it falls 100 pixels below the
                 // level.
-                SInputState YourController = BadRobotController.Update();
-                Globals.BadRobot.Update(YourController);
+                Globals.BadRobot.Update(BadRobotController.Update());
             }
 
             // Applied here so sprites spawned by the sprites and the bad robot exist before the

@@ -119,8 +119,7 @@ namespace ZenleMex.Tests
                 TheGame.Press(Buttons.B);
                 Assert.True(TheGame.StepUntil(() => TheGame.Exiting, 200));
                 Assert.True(File.Exists(Path.Combine(folder, "demo.ris")));
-                int frames = GameInput.RecordedInputState.Count;
-                Assert.True(frames > 100);
+                Assert.True(GameInput.RecordedInputState.Count > 100);
                 Assert.Contains(GameInput.RecordedInputState, state => state.Use);
             }
             finally
