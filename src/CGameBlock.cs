@@ -77,9 +77,9 @@ namespace ZenleMex
             // Layers other than 0, 1 or 2 keep Depth at 0.
             switch (BlockLayer)
             {
-                case 0: Depth = 0.2f; break; // Displayed behind backwall
-                case 1: Depth = 0.6f; break; // Displayed before backwall, behind player
-                case 2: Depth = 0.9f; break; // Displayed before player, drawn at last
+                case 0: Depth = Constants.DEPTHLAYER0; break; // Displayed behind backwall
+                case 1: Depth = Constants.DEPTHLAYER1; break; // Displayed before backwall, behind player
+                case 2: Depth = Constants.DEPTHLAYER2; break; // Displayed before player, drawn at last
             }
 
         }
@@ -128,7 +128,7 @@ namespace ZenleMex
                 case EBlockCode.Lava:
                 // In darkness lava drops to depth 0.06 so it draws further back than its normal
                 // 0.2.
-                case EBlockCode.LavaAnimation: Depth = Globals.Darkness ? 0.06f : 0.2f; break;
+                case EBlockCode.LavaAnimation: Depth = Globals.Darkness ? Constants.DEPTHLAVAINDARKNESS : Constants.DEPTHWATERANDLAVA; break;
 
                 case EBlockCode.LeverBlockRed: TextureFrame = Globals.LeverRedOn ? 0 : 1; break;
                 case EBlockCode.LeverBlockGreen: TextureFrame = Globals.LeverGreenOn ? 0 : 1; break;
@@ -140,19 +140,19 @@ namespace ZenleMex
             if (Code == EBlockCode.WaterAnimation || Code == EBlockCode.LavaAnimation)
             {
                 Globals.LevelBlocksFilter(BlockLayer, BlockX, BlockY - 1);
-                SourceRectangle = new Rectangle(Globals.WaterAndLavaAnimation, 0, 40, 40);
+                SourceRectangle = new Rectangle(Globals.WaterAndLavaAnimation, 0, Constants.BlockSize, Constants.BlockSize);
             }
             else
             {
                 // Frames lie side by side in a 40-pixel-high strip, so frame 3 starts at x = 120.
-                SourceRectangle = new Rectangle(40 * TextureFrame, 0, 40, 40);
+                SourceRectangle = new Rectangle(Constants.BlockSize * TextureFrame, 0, Constants.BlockSize, Constants.BlockSize);
             }
             // Frame and depth updates run even when the block is hidden, so it resumes in step
             // when shown.
             if (Visible)
                 SpriteBatch.Draw(
                     Texture2D,
-                    new Rectangle(Rectangle.X - CameraX, Rectangle.Y - CameraY, 40, 40), SourceRectangle, Color.White, 0, new Vector2(0, 0), SpriteEffects.None, Depth);
+                    new Rectangle(Rectangle.X - CameraX, Rectangle.Y - CameraY, Constants.BlockSize, Constants.BlockSize), SourceRectangle, Color.White, 0, new Vector2(0, 0), SpriteEffects.None, Depth);
         }
     }
 

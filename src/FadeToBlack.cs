@@ -43,11 +43,11 @@ namespace ZenleMex
             {
                 // Alpha scales level 0..30 to 0..255, e.g. level 15 gives 127; levels 31..40 would
                 // give more than 255, so it is clamped and the screen stays fully black.
-                int FadeToBlackAlpha = FadeToBlackLevel * 255 / 30;
+                int FadeToBlackAlpha = FadeToBlackLevel * 255 / Constants.FadeToBlackFramesLength;
                 if (FadeToBlackAlpha > 255)
                     FadeToBlackAlpha = 255;
 
-                MySpriteBatch.Draw(Textures.Black, new Rectangle(0, 0, 1200, 600), null, new Color((byte)0, (byte)0, (byte)0, Convert.ToByte(FadeToBlackAlpha)), 0, new Vector2(0, 0), SpriteEffects.None, 0);
+                MySpriteBatch.Draw(Textures.Black, new Rectangle(0, 0, Constants.ScreenWidth, 600), null, new Color((byte)0, (byte)0, (byte)0, Convert.ToByte(FadeToBlackAlpha)), 0, new Vector2(0, 0), SpriteEffects.None, 0);
             }
         }
 
@@ -59,7 +59,7 @@ namespace ZenleMex
                 // Level 30 on the way out is reached either from StartFadeOut or after a fade-in
                 // peaks at 40 and counts back down; the queued action runs here, once, while the
                 // screen is fully black.
-                if (FadeToBlackLevel == 30)
+                if (FadeToBlackLevel == Constants.FadeToBlackFramesLength)
                 {
                     // Without a fade-out the screen is left clear straight after the action, with
                     // level reset to 0.
@@ -99,7 +99,7 @@ namespace ZenleMex
                 MediaPlayer.Volume = Globals.GameOptions.MusicVolumeFactor * Sounds.FadeToBlackVolume(FadeToBlackLevel);
                 // Stopping at 40 rather than 30 holds full black for about ten frames before the
                 // fade-out starts.
-                if (FadeToBlackLevel == 40)
+                if (FadeToBlackLevel == Constants.FadeToBlackFramesLength + Constants.FadeToBlackFramesWait)
                 {
                     FadeToBlackStatus = EFadeToBlackStatus.FadeOut;
 
@@ -125,7 +125,7 @@ namespace ZenleMex
         /// </summary>
         public static void StartFadeOut()
         {
-            FadeToBlackLevel = 30;
+            FadeToBlackLevel = Constants.FadeToBlackFramesLength;
             DoFadeOut = true;
             action = null;
             FadeToBlackStatus = EFadeToBlackStatus.FadeOut;

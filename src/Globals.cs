@@ -188,11 +188,11 @@ namespace ZenleMex
         {
             if (World == 0)
             {
-                return Path.Combine("Levels", "demo.lvl");
+                return Path.Combine(Constants.LevelsDirectory, Constants.DemoLevelFileName);
             }
             else
             {
-                return Path.Combine("Levels", World.ToString("D2") + "_" + Stage.ToString("D2") + ".lvl");
+                return Path.Combine(Constants.LevelsDirectory, World.ToString("D2") + "_" + Stage.ToString("D2") + ".lvl");
             }
         }
 
@@ -204,7 +204,7 @@ namespace ZenleMex
         public static Rectangle GetCameraRectangle()
         {
             // Fixed 1200 by 560 pixel view whose top-left corner is the camera position.
-            return new Rectangle(CameraX, CameraY.Value, 1200, 560);
+            return new Rectangle(CameraX, CameraY.Value, Constants.ScreenWidth, Constants.ScreenHeight);
         }
 
         /// <summary>
@@ -222,7 +222,7 @@ namespace ZenleMex
                 return null;
             }
 
-            if (BlockLayer < 0 || BlockLayer > 3)
+            if (BlockLayer < 0 || BlockLayer > Constants.LastLayerIndex)
             {
                 throw new Exception("QUARETIA: No existe la capa" + BlockLayer);
             }
@@ -241,22 +241,22 @@ namespace ZenleMex
 
         public static Vector2 Block2Pixel(int BlockX, int BlockY)
         {
-            return new Vector2() { X = BlockX * 40, Y = BlockY * 40 };
+            return new Vector2() { X = BlockX * Constants.BlockSize, Y = BlockY * Constants.BlockSize };
         }
 
         public static Vector2 Block2PixelFloat(float BlockX, float BlockY)
         {
-            return new Vector2() { X = BlockX * 40f, Y = BlockY * 40f };
+            return new Vector2() { X = BlockX * Constants.BlockSize, Y = BlockY * Constants.BlockSize };
         }
 
         public static int Block2PixelX(int BlockX)
         {
-            return BlockX * 40;
+            return BlockX * Constants.BlockSize;
         }
 
         public static int Block2PixelY(int BlockY)
         {
-            return BlockY * 40;
+            return BlockY * Constants.BlockSize;
         }
 
         /// <summary>
@@ -265,17 +265,17 @@ namespace ZenleMex
         /// </summary>
         public static int Pixel2BlockX(int PixelX)
         {
-            return PixelX / 40;
+            return PixelX / Constants.BlockSize;
         }
 
         public static int Pixel2BlockY(int PixelY)
         {
-            return PixelY / 40;
+            return PixelY / Constants.BlockSize;
         }
 
         public static Rectangle Block2Rectangle(int BlockX, int BlockY)
         {
-            return new Rectangle() { X = BlockX * 40, Y = BlockY * 40, Width = 40, Height = 40 };
+            return new Rectangle() { X = BlockX * Constants.BlockSize, Y = BlockY * Constants.BlockSize, Width = Constants.BlockSize, Height = Constants.BlockSize };
         }
 
         /// <summary>
@@ -698,7 +698,7 @@ namespace ZenleMex
                     {
                         Globals.HighScores.Insert(i, GameData);
                         // Keeps at most ten entries by dropping the lowest.
-                        if (Globals.HighScores.Count > 10)
+                        if (Globals.HighScores.Count > Constants.MaxHighScoresCount)
                         {
                             Globals.HighScores.RemoveAt(Globals.HighScores.Count - 1);
                         }
@@ -707,7 +707,7 @@ namespace ZenleMex
                     return true;
                 }
             }
-            if (Globals.HighScores.Count < 10)
+            if (Globals.HighScores.Count < Constants.MaxHighScoresCount)
             {
                 lock (SerializeToFileLock) { Globals.HighScores.Add(GameData); }
                 RunInTheBackground(new ThreadStart(SaveHighScores));
