@@ -54,8 +54,8 @@ namespace ZenleMex
             Globals.MyGraphicsDeviceManager = new GraphicsDeviceManager(this);
             Content.RootDirectory = "Content";
 
-            Globals.MyGraphicsDeviceManager.PreferredBackBufferWidth = 1280;
-            Globals.MyGraphicsDeviceManager.PreferredBackBufferHeight = 720;
+            Globals.MyGraphicsDeviceManager.PreferredBackBufferWidth = Constants.ScreenResolutionX;
+            Globals.MyGraphicsDeviceManager.PreferredBackBufferHeight = Constants.ScreenResolutionY;
 
             // XNA 4.0. The GamerServicesComponent is no longer created automatically.
             Components.Add(new GamerServicesComponent(this));
@@ -95,8 +95,8 @@ namespace ZenleMex
 
             Globals.Robot.HorizontalVelocity = 0;
             Globals.Robot.VerticalVelocity = 0;
-            Globals.Robot.Position.X = LevelDoor.Rectangle.X + (LevelDoor.Rectangle.Width - 36) / 2;
-            Globals.Robot.Position.Y = LevelDoor.Rectangle.Y + 80 - 76;
+            Globals.Robot.Position.X = LevelDoor.Rectangle.X + (LevelDoor.Rectangle.Width - CRobot.Width) / 2;
+            Globals.Robot.Position.Y = LevelDoor.Rectangle.Y + 80 - CRobot.Height;
 
             if (Globals.LevelBlocks[0, LevelDoor.BlockX, LevelDoor.BlockY] != null
                 && (Globals.LevelBlocks[0, LevelDoor.BlockX, LevelDoor.BlockY].Code == EBlockCode.Water ||
@@ -106,7 +106,7 @@ namespace ZenleMex
             }
 
             Globals.BadRobot.Position.X = Globals.Block2PixelX(25) + CRobot.ImageOffset.X;
-            Globals.BadRobot.Position.Y = Globals.Block2PixelY(Globals.LevelHeight - 2) - 76;
+            Globals.BadRobot.Position.Y = Globals.Block2PixelY(Globals.LevelHeight - 2) - CRobot.Height;
             Globals.LevelSectionHasBadRobot = false;
 
             Globals.WindTurbinesSpeed = Globals.Random.Next(70, 150) / 100f;
@@ -214,7 +214,7 @@ namespace ZenleMex
             }
 
             Globals.NextPlayLaser = false;
-            Globals.NextPlayBatteries = 1;
+            Globals.NextPlayBatteries = Constants.SessionStartingBatteries;
             Globals.GamePaused = true;
             Globals.FramesSinceLevelStart = 0;
             Globals.HasLightBulb = false;
@@ -296,7 +296,7 @@ namespace ZenleMex
                     {
                         for (int x = 0; x <= HorizontalBlocks - 1; x++)
                         {
-                            for (int LayerIndex = 0; LayerIndex <= 3; LayerIndex++)
+                            for (int LayerIndex = 0; LayerIndex <= Constants.LastLayerIndex; LayerIndex++)
                             {
                                 // Per cell the stream holds four block codes, each followed by its
                                 // own extra fields, and then one sprite record. A code with no
@@ -604,13 +604,13 @@ namespace ZenleMex
                 case ESpriteCode.GoldenGateBridge5:
                     // Big sprites are centred on the block. A 120-pixel-wide sprite starts 40
                     // pixels left of the block, and an odd size difference truncates toward zero.
-                    Sprite.Rectangle.X = X - (Sprite.Rectangle.Width - 40) / 2;
-                    Sprite.Rectangle.Y = Y - (Sprite.Rectangle.Height - 40) / 2;
+                    Sprite.Rectangle.X = X - (Sprite.Rectangle.Width - Constants.BlockSize) / 2;
+                    Sprite.Rectangle.Y = Y - (Sprite.Rectangle.Height - Constants.BlockSize) / 2;
                     break;
 
                 case ESpriteCode.RollingSpikesBall:
-                    Sprite.Rectangle.X = X - (Sprite.Rectangle.Width - 40) / 2;
-                    Sprite.Rectangle.Y = Y - (Sprite.Rectangle.Height - 40) / 2 + 2;
+                    Sprite.Rectangle.X = X - (Sprite.Rectangle.Width - Constants.BlockSize) / 2;
+                    Sprite.Rectangle.Y = Y - (Sprite.Rectangle.Height - Constants.BlockSize) / 2 + 2;
                     break;
 
                 case ESpriteCode.Cannon:
@@ -620,7 +620,7 @@ namespace ZenleMex
 
                 case ESpriteCode.EndMonitor:
                     Sprite.Rectangle.X = X + 20;
-                    Sprite.Rectangle.Y = Y + 40 - Sprite.Rectangle.Height;
+                    Sprite.Rectangle.Y = Y + Constants.BlockSize - Sprite.Rectangle.Height;
                     break;
 
                 case ESpriteCode.InfoMonitor:
@@ -637,10 +637,10 @@ namespace ZenleMex
                 case ESpriteCode.WindTurbine1:
                 case ESpriteCode.PalmTree:
                 case ESpriteCode.Cactus:
-                    Sprite.Rectangle.X = X - (Sprite.Rectangle.Width - 40) / 2;
+                    Sprite.Rectangle.X = X - (Sprite.Rectangle.Width - Constants.BlockSize) / 2;
                     // These sprites stand on the block: their bottom edge sits on the block's
                     // bottom edge, at Y + 40.
-                    Sprite.Rectangle.Y = Y + 40 - Sprite.Rectangle.Height;
+                    Sprite.Rectangle.Y = Y + Constants.BlockSize - Sprite.Rectangle.Height;
                     break;
 
                 case ESpriteCode.SpotlightBottom:
@@ -651,11 +651,11 @@ namespace ZenleMex
                 case ESpriteCode.StreetLightModern1BRight:
                 case ESpriteCode.SafetyCone:
                     Sprite.Rectangle.X = X;
-                    Sprite.Rectangle.Y = Y + 40 - Sprite.Rectangle.Height;
+                    Sprite.Rectangle.Y = Y + Constants.BlockSize - Sprite.Rectangle.Height;
                     break;
 
                 case ESpriteCode.SpotlightRight:
-                    Sprite.Rectangle.X = X + 40 - Sprite.Rectangle.Width;
+                    Sprite.Rectangle.X = X + Constants.BlockSize - Sprite.Rectangle.Width;
                     Sprite.Rectangle.Y = Y;
                     break;
 
@@ -663,8 +663,8 @@ namespace ZenleMex
                 case ESpriteCode.StreetLightModern1BLeft:
                     // This is a right-aligned variant: the sprite's right edge lines up with the
                     // block's right edge.
-                    Sprite.Rectangle.X = X - Sprite.Rectangle.Width + 40;
-                    Sprite.Rectangle.Y = Y + 40 - Sprite.Rectangle.Height;
+                    Sprite.Rectangle.X = X - Sprite.Rectangle.Width + Constants.BlockSize;
+                    Sprite.Rectangle.Y = Y + Constants.BlockSize - Sprite.Rectangle.Height;
                     break;
 
                 case ESpriteCode.StreetLightLeft:
@@ -673,18 +673,18 @@ namespace ZenleMex
                     break;
 
                 case ESpriteCode.StreetLightRight:
-                    Sprite.Rectangle.X = X - Sprite.Rectangle.Width + 40;
+                    Sprite.Rectangle.X = X - Sprite.Rectangle.Width + Constants.BlockSize;
                     Sprite.Rectangle.Y = Y - 80;
                     break;
 
                 case ESpriteCode.Light1:
                 case ESpriteCode.Light1B:
-                    Sprite.Rectangle.X = X - (Sprite.Rectangle.Width - 40) / 2;
+                    Sprite.Rectangle.X = X - (Sprite.Rectangle.Width - Constants.BlockSize) / 2;
                     Sprite.Rectangle.Y = Y + 15;
                     break;
 
                 case ESpriteCode.Light2:
-                    Sprite.Rectangle.X = X - (Sprite.Rectangle.Width - 40) / 2;
+                    Sprite.Rectangle.X = X - (Sprite.Rectangle.Width - Constants.BlockSize) / 2;
                     Sprite.Rectangle.Y = Y + 55 - Sprite.Rectangle.Height / 2;
                     break;
 
@@ -706,12 +706,12 @@ namespace ZenleMex
 
                 case ESpriteCode.BalancedLampRight:
                     Sprite.Rectangle.X = X - 40;
-                    Sprite.Rectangle.Y = Y + 40 - Sprite.Rectangle.Height;
+                    Sprite.Rectangle.Y = Y + Constants.BlockSize - Sprite.Rectangle.Height;
                     break;
 
                 case ESpriteCode.BalancedLampLeft:
                     Sprite.Rectangle.X = X - 80;
-                    Sprite.Rectangle.Y = Y + 40 - Sprite.Rectangle.Height;
+                    Sprite.Rectangle.Y = Y + Constants.BlockSize - Sprite.Rectangle.Height;
                     break;
 
                 case ESpriteCode.Gear:
@@ -932,7 +932,7 @@ namespace ZenleMex
                 || (SpriteCode >= ESpriteCode.BlockMediumAlt1 && SpriteCode <= ESpriteCode.BlockMediumAlt16)
                 || (SpriteCode >= ESpriteCode.BlockMediumExtra1 && SpriteCode <= ESpriteCode.BlockMediumExtra4))
             {
-                for (int LayerIndex = 0; LayerIndex <= 3; LayerIndex++)
+                for (int LayerIndex = 0; LayerIndex <= Constants.LastLayerIndex; LayerIndex++)
                 {
                     if (LevelSection.Blocks[LayerIndex, BlockX, BlockY] != null)
                     {
@@ -968,7 +968,7 @@ namespace ZenleMex
             Globals.EndBonusGiven = false;
             Globals.EndBonusBlinking = false;
             Globals.EndBonusMonitorItem = 1;
-            Globals.EndBonusIntervalFrames = 10;
+            Globals.EndBonusIntervalFrames = Constants.EndBonusStartingIntarvalFrames;
             Globals.EndBonusChangeIntervalFrames = 0;
 
             Globals.EndDoorOpen = false;
@@ -1070,7 +1070,7 @@ namespace ZenleMex
             Globals.EndSequenceMode = true;
             EndSequenceController = new CEndSequenceController();
 
-            LoadLevelFromFile(Path.Combine("Levels", "endsequence.lvl"));
+            LoadLevelFromFile(Path.Combine(Constants.LevelsDirectory, Constants.EndSequenceLevelFileName));
             PlayLevel();
         }
 
@@ -1157,10 +1157,10 @@ namespace ZenleMex
             }
 
             Globals.BadRobot = new CRobot(Content, true);
-            Globals.BadRobot.Batteries = 10;
+            Globals.BadRobot.Batteries = Constants.BadRobotMaxBatteries;
             Globals.BadRobot.HasLaser = true;
 
-            BadRobotController = new CBadRobotController(Globals.GetWorldDifficultyInteger(150, 60));
+            BadRobotController = new CBadRobotController(Globals.GetWorldDifficultyInteger(Constants.BadRobotRandomShotFramesFirstWorld, Constants.BadRobotRandomShotFramesLastWorld));
 
             // Set before the section loads, so sprites see it on their first update.
             CGameSprite.RAFirstRun = true;
@@ -1187,7 +1187,7 @@ namespace ZenleMex
 
             // Starting at level 30 in FadeOut with no action means the level begins fully black
             // and fades in over 30 updates.
-            Globals.InGameFadeToBlackLevel = 30;
+            Globals.InGameFadeToBlackLevel = Constants.FadeToBlackFramesLength;
             Globals.InGameFadeToBlackStatus = EFadeToBlackStatus.FadeOut;
             Globals.InGameFadeToBlackFull = true;
             Globals.InGameFadeToBlackMusic = true;
@@ -1212,17 +1212,17 @@ namespace ZenleMex
 
             MyViewPort = GraphicsDevice.Viewport;
 
-            MyViewPort.Width = 1200;
+            MyViewPort.Width = Constants.ScreenWidth;
             MyViewPort.Height = 600;
             // The play area is a 1200x600 viewport centred in the 1280x720 back buffer, with a
             // 40-pixel border on each side and 60 pixels top and bottom.
-            MyViewPort.X = (1280 - MyViewPort.Width) / 2;
-            MyViewPort.Y = (720 - MyViewPort.Height) / 2;
+            MyViewPort.X = (Constants.ScreenResolutionX - MyViewPort.Width) / 2;
+            MyViewPort.Y = (Constants.ScreenResolutionY - MyViewPort.Height) / 2;
 
             MySpriteBatch = new SpriteBatch(GraphicsDevice);
             // The darkness target covers only the 560-pixel-high playfield; the bottom 40 pixels
             // of the viewport hold the scoreboard.
-            DarknessRenderTarget = new RenderTarget2D(GraphicsDevice, 1200, 560, false, SurfaceFormat.Color, DepthFormat.None);
+            DarknessRenderTarget = new RenderTarget2D(GraphicsDevice, Constants.ScreenWidth, Constants.ScreenHeight, false, SurfaceFormat.Color, DepthFormat.None);
             // The end door is rendered at its native 40x80 pixel size.
             EndDoorRenderTarget = new RenderTarget2D(GraphicsDevice, 40, 80, false, SurfaceFormat.Color, DepthFormat.None);
 
@@ -1270,12 +1270,12 @@ namespace ZenleMex
                         {
                             // When the loop overshoots, it steps back one band, so CameraNewY ends
                             // up at or below the centre. A centre at exactly 560 gives 560.
-                            Globals.CameraNewY -= 560;
+                            Globals.CameraNewY -= Constants.ScreenHeight;
                             break;
                         }
                         else
                         {
-                            Globals.CameraNewY += 560;
+                            Globals.CameraNewY += Constants.ScreenHeight;
                         }
                     }
                 }
@@ -1296,7 +1296,7 @@ namespace ZenleMex
                     float TargetCameraVelocity = 10f;
 
                     if (!Globals.Robot.IsDead
-                        && Globals.Robot.Rectangle.Y + Globals.Robot.Rectangle.Height / 2 > Globals.CameraY + 560
+                        && Globals.Robot.Rectangle.Y + Globals.Robot.Rectangle.Height / 2 > Globals.CameraY + Constants.ScreenHeight
                         && Globals.Robot.VerticalVelocity > TargetCameraVelocity)
                     {
                         TargetCameraVelocity = Globals.Robot.VerticalVelocity;
@@ -1328,7 +1328,7 @@ namespace ZenleMex
                         {
                             // The camera accelerates by 1 per update when the robot's centre is
                             // more than a screen below the camera, and by 0.5 otherwise.
-                            CameraVelocity += ((Globals.Robot.Rectangle.Y + Globals.Robot.Rectangle.Height / 2) - Globals.CameraY > 560 ? 1f : 0.5f);
+                            CameraVelocity += ((Globals.Robot.Rectangle.Y + Globals.Robot.Rectangle.Height / 2) - Globals.CameraY > Constants.ScreenHeight ? 1f : 0.5f);
                         }
                     }
 
@@ -1391,14 +1391,14 @@ namespace ZenleMex
             if (Globals.CameraX < 0)
                 Globals.CameraX = 0;
 
-            if (Globals.CameraX > Globals.LevelWidth * 40 - 1200)
-                Globals.CameraX = Globals.LevelWidth * 40 - 1200;
+            if (Globals.CameraX > Globals.LevelWidth * Constants.BlockSize - Constants.ScreenWidth)
+                Globals.CameraX = Globals.LevelWidth * Constants.BlockSize - Constants.ScreenWidth;
 
             if (Globals.CameraY < 0)
                 Globals.CameraY = 0;
 
-            if (Globals.CameraY > Globals.LevelHeight * 40 - 560)
-                Globals.CameraY = Globals.LevelHeight * 40 - 560;
+            if (Globals.CameraY > Globals.LevelHeight * Constants.BlockSize - Constants.ScreenHeight)
+                Globals.CameraY = Globals.LevelHeight * Constants.BlockSize - Constants.ScreenHeight;
         }
 
         public void DrawLoadingScreen(int Percent)
@@ -1566,9 +1566,9 @@ namespace ZenleMex
             int Displacement2 = (Globals.CameraY.Value) / SpeedDivisor + OffsetY;
 
             // One extra tile in each direction covers the partly visible tile at each edge.
-            for (int IconX = 0; IconX <= 1200 / Texture.Width + 1; IconX++)
+            for (int IconX = 0; IconX <= Constants.ScreenWidth / Texture.Width + 1; IconX++)
             {
-                for (int IconY = 0; IconY <= 560 / Texture.Height + 1; IconY++)
+                for (int IconY = 0; IconY <= Constants.ScreenHeight / Texture.Height + 1; IconY++)
                 {
                     // For a non-negative displacement, W*(D/W)-D equals -(D mod W); with a
                     // 256-pixel tile and D = 300, tiles start at -44.
@@ -1596,7 +1596,7 @@ namespace ZenleMex
                     {
                         BrickSpeedDivisor = 4;
                     }
-                    DrawBackgroundLayer(Textures.BrickBackground, BrickSpeedDivisor, 10, 10);
+                    DrawBackgroundLayer(Textures.BrickBackground, BrickSpeedDivisor, Constants.BricksBackgroundOffset, Constants.BricksBackgroundOffset);
                     break;
 
                 case EBackground.Clouds:
@@ -1606,24 +1606,24 @@ namespace ZenleMex
                 case EBackground.CloudsAndMeccano:
                     // Alternative clouds shift the cloud tiling by 230 pixels in both axes to show
                     // a different part of the texture.
-                    int CloudOffsets = (Globals.BackgroundAlternativeClouds ? 230 : 0);
+                    int CloudOffsets = (Globals.BackgroundAlternativeClouds ? Constants.AlternativeCloudsBackgroundOffset : 0);
                     DrawBackgroundLayer(Textures.CloudBackground, 5, CloudOffsets, CloudOffsets);
                     break;
             }
 
             if (Globals.Background == EBackground.BricksAndMeccano || Globals.Background == EBackground.CloudsAndMeccano)
             {
-                DrawBackgroundLayer(Textures.MeccanoBackground, 2, 420, 140);
+                DrawBackgroundLayer(Textures.MeccanoBackground, 2, 420, Constants.StandardBackgroundOffset);
             }
 
             if (Globals.Background == EBackground.BricksAndBeams || Globals.Background == EBackground.CloudsAndBeams || Globals.Background == EBackground.BricksAndBeamsHorizontal || Globals.Background == EBackground.CloudsAndBeamsHorizontal)
             {
-                DrawBackgroundLayer(Textures.BeamsHorizontalBackground, 3, 420, 140);
+                DrawBackgroundLayer(Textures.BeamsHorizontalBackground, 3, 420, Constants.StandardBackgroundOffset);
             }
 
             if (Globals.Background == EBackground.BricksAndBeams || Globals.Background == EBackground.CloudsAndBeams || Globals.Background == EBackground.BricksAndBeamsVertical || Globals.Background == EBackground.CloudsAndBeamsVertical)
             {
-                DrawBackgroundLayer(Textures.BeamsVerticalBackground, 2, 420, 140);
+                DrawBackgroundLayer(Textures.BeamsVerticalBackground, 2, 420, Constants.StandardBackgroundOffset);
             }
         }
 
@@ -1632,9 +1632,9 @@ namespace ZenleMex
             int CameraYInteger = Convert.ToInt32(Globals.CameraY);
 
             // Only blocks inside the camera screen are drawn, just 21x15 blocks maximum instead 300x15 (top, middle and bottom layers)
-            for (int x = Globals.Pixel2BlockX(Globals.CameraX); x <= Globals.Pixel2BlockX(Globals.CameraX) + Globals.Pixel2BlockX(1200); x++)
+            for (int x = Globals.Pixel2BlockX(Globals.CameraX); x <= Globals.Pixel2BlockX(Globals.CameraX) + Globals.Pixel2BlockX(Constants.ScreenWidth); x++)
             {
-                for (int y = Globals.Pixel2BlockY(CameraYInteger); y <= Globals.Pixel2BlockY(CameraYInteger) + Globals.Pixel2BlockY(560); y++)
+                for (int y = Globals.Pixel2BlockY(CameraYInteger); y <= Globals.Pixel2BlockY(CameraYInteger) + Globals.Pixel2BlockY(Constants.ScreenHeight); y++)
                 {
                     if (x < 0 || x > Globals.LevelWidth - 1)
                     {
@@ -1676,7 +1676,7 @@ namespace ZenleMex
             foreach (CGameSprite MySprite in Globals.LevelSprites)
             {
                 // Blocks are drawn in the background of the alpha color mask. Sprite x layer is -0.1
-                SpriteDepthModifier += -0.000001f;
+                SpriteDepthModifier += -Constants.DEPTHINCREMENT;
                 MySprite.DrawDepth = MySprite.Depth + SpriteDepthModifier;
                 MySprite.Draw(MySpriteBatch, Globals.CameraX, Globals.CameraY.Value);
             }
@@ -1685,30 +1685,30 @@ namespace ZenleMex
         private void DrawScoreboard()
         {
             // XNA 4.0 port - workaround for old one blank line not cleared with clear
-            for (int HorisontalDisplacement = 0; HorisontalDisplacement <= Globals.Pixel2BlockX(1200); HorisontalDisplacement++)
+            for (int HorisontalDisplacement = 0; HorisontalDisplacement <= Globals.Pixel2BlockX(Constants.ScreenWidth); HorisontalDisplacement++)
             {
                 // Fills the scoreboard row (block row 14) with black tiles across the full width.
-                MySpriteBatch.Draw(Textures.Black, Globals.Block2Pixel(HorisontalDisplacement, Globals.Pixel2BlockY(560)), Color.White);
+                MySpriteBatch.Draw(Textures.Black, Globals.Block2Pixel(HorisontalDisplacement, Globals.Pixel2BlockY(Constants.ScreenHeight)), Color.White);
             }
 
             // The new font is drawn from the sprite sheet
-            DrawLEDLevel(MySpriteBatch, Globals.GameData.World, Globals.GameData.Stage, Globals.Block2Pixel(1, 14));
+            DrawLEDLevel(MySpriteBatch, Globals.GameData.World, Globals.GameData.Stage, Globals.Block2Pixel(1, Constants.ScoreBlockY));
 
-            MySpriteBatch.Draw(Textures.Lives, Globals.Block2Pixel(4, 14), Color.White);
-            DrawLEDNumber(MySpriteBatch, Globals.GameData.Lives, 2, false, Globals.Block2Pixel(5, 14), Textures.LEDNumbersGreen);
+            MySpriteBatch.Draw(Textures.Lives, Globals.Block2Pixel(4, Constants.ScoreBlockY), Color.White);
+            DrawLEDNumber(MySpriteBatch, Globals.GameData.Lives, 2, false, Globals.Block2Pixel(5, Constants.ScoreBlockY), Textures.LEDNumbersGreen);
 
-            MySpriteBatch.Draw(Textures.Chip, Globals.Block2Pixel(7, 14), Color.White);
-            DrawLEDNumber(MySpriteBatch, Globals.GameData.Chips, 2, false, Globals.Block2Pixel(8, 14), Textures.LEDNumbersGreen);
+            MySpriteBatch.Draw(Textures.Chip, Globals.Block2Pixel(7, Constants.ScoreBlockY), Color.White);
+            DrawLEDNumber(MySpriteBatch, Globals.GameData.Chips, 2, false, Globals.Block2Pixel(8, Constants.ScoreBlockY), Textures.LEDNumbersGreen);
 
-            DrawLEDNumber(MySpriteBatch, Globals.GameData.Score, 8, false, Globals.Block2Pixel(15, 14), Textures.LEDNumbersGreen);
+            DrawLEDNumber(MySpriteBatch, Globals.GameData.Score, 8, false, Globals.Block2Pixel(15, Constants.ScoreBlockY), Textures.LEDNumbersGreen);
 
-            DrawMinutesSecondsLEDClock(MySpriteBatch, Globals.FramesSinceLevelStart, Globals.Block2PixelFloat(26.5f, 14));
+            DrawMinutesSecondsLEDClock(MySpriteBatch, Globals.FramesSinceLevelStart, Globals.Block2PixelFloat(26.5f, Constants.ScoreBlockY));
 
             for (int LedDisplacemet = 0; LedDisplacemet <= 3; LedDisplacemet++)
             {
                 // Four battery slots at 40-pixel spacing; slot i is lit when Batteries is more
                 // than i.
-                MySpriteBatch.Draw(Globals.Robot.Batteries < (LedDisplacemet + 1) ? Textures.BatteryBN : Textures.Battery, Globals.Block2Pixel(10, 14) + new Vector2(LedDisplacemet * 40, 0), Color.White);
+                MySpriteBatch.Draw(Globals.Robot.Batteries < (LedDisplacemet + 1) ? Textures.BatteryBN : Textures.Battery, Globals.Block2Pixel(10, Constants.ScoreBlockY) + new Vector2(LedDisplacemet * 40, 0), Color.White);
             }
 
             // While a live bad robot is in the section, its ten-battery bar replaces the inventory
@@ -1719,16 +1719,16 @@ namespace ZenleMex
                 {
                     // The bad robot's ten slots are 20 pixels apart, so together they fit the same
                     // 200 pixels as five blocks.
-                    MySpriteBatch.Draw(Globals.BadRobot.Batteries < (LedDisplacemet + 1) ? Textures.BadRobotBatteryBN : Textures.BadRobotBattery, Globals.Block2Pixel(20, 14) + new Vector2(LedDisplacemet * 40 / 2, 0), Color.White);
+                    MySpriteBatch.Draw(Globals.BadRobot.Batteries < (LedDisplacemet + 1) ? Textures.BadRobotBatteryBN : Textures.BadRobotBattery, Globals.Block2Pixel(20, Constants.ScoreBlockY) + new Vector2(LedDisplacemet * 40 / 2, 0), Color.White);
                 }
             }
             else
             {
-                MySpriteBatch.Draw(Textures.ScoreContainer, Globals.Block2Pixel(20, 14), Color.Green);
-                MySpriteBatch.Draw(Textures.ScoreContainer, Globals.Block2Pixel(21, 14), Color.Green);
-                MySpriteBatch.Draw(Textures.ScoreContainer, Globals.Block2Pixel(22, 14), Color.Green);
-                MySpriteBatch.Draw(Textures.ScoreContainer, Globals.Block2Pixel(23, 14), Color.Green);
-                MySpriteBatch.Draw(Textures.ScoreContainer, Globals.Block2Pixel(24, 14), Color.Green);
+                MySpriteBatch.Draw(Textures.ScoreContainer, Globals.Block2Pixel(20, Constants.ScoreBlockY), Color.Green);
+                MySpriteBatch.Draw(Textures.ScoreContainer, Globals.Block2Pixel(21, Constants.ScoreBlockY), Color.Green);
+                MySpriteBatch.Draw(Textures.ScoreContainer, Globals.Block2Pixel(22, Constants.ScoreBlockY), Color.Green);
+                MySpriteBatch.Draw(Textures.ScoreContainer, Globals.Block2Pixel(23, Constants.ScoreBlockY), Color.Green);
+                MySpriteBatch.Draw(Textures.ScoreContainer, Globals.Block2Pixel(24, Constants.ScoreBlockY), Color.Green);
 
                 // Inventory items fill block columns 20 onward, one block each.
                 int BagDisplacement = 0;
@@ -1750,7 +1750,7 @@ namespace ZenleMex
                             MyItemTextures = MyItem.Texture2D;
                             break;
                     }
-                    MySpriteBatch.Draw(MyItemTextures, Globals.Block2Pixel(19 + BagDisplacement, 14), Color.White);
+                    MySpriteBatch.Draw(MyItemTextures, Globals.Block2Pixel(19 + BagDisplacement, Constants.ScoreBlockY), Color.White);
                 }
             }
         }
@@ -1761,18 +1761,18 @@ namespace ZenleMex
             {
                 // Fade level 30 is fully black: level 15 gives alpha 127, and levels 31 to 40
                 // clamp at 255.
-                int BlackBackgroundAlpha = (Globals.InGameFadeToBlackLevel * 255) / 30;
+                int BlackBackgroundAlpha = (Globals.InGameFadeToBlackLevel * 255) / Constants.FadeToBlackFramesLength;
                 if (BlackBackgroundAlpha > 255)
                 {
                     BlackBackgroundAlpha = 255;
                 }
 
-                int Height = 560;
+                int Height = Constants.ScreenHeight;
                 // A full fade also covers the 40-pixel scoreboard row below the playfield.
                 if (Globals.InGameFadeToBlackFull)
                     Height += 40;
 
-                MySpriteBatch.Draw(Textures.Black, new Rectangle(0, 0, 1200, Height), null, new Color((byte)0, (byte)0, (byte)0, (byte)BlackBackgroundAlpha));
+                MySpriteBatch.Draw(Textures.Black, new Rectangle(0, 0, Constants.ScreenWidth, Height), null, new Color((byte)0, (byte)0, (byte)0, (byte)BlackBackgroundAlpha));
             }
         }
 
@@ -1876,7 +1876,7 @@ namespace ZenleMex
                 }
                 Texture2D DarknessTexture = DarknessRenderTarget;
                 // 0.08f is used to ensure the darkness is the top layer, but not over HUD
-                MySpriteBatch.Draw(DarknessTexture, new Rectangle(0, 0, DarknessTexture.Width, DarknessTexture.Height), null, Color.White, 0f, new Vector2(0f, 0f), SpriteEffects.None, 0.08f);
+                MySpriteBatch.Draw(DarknessTexture, new Rectangle(0, 0, DarknessTexture.Width, DarknessTexture.Height), null, Color.White, 0f, new Vector2(0f, 0f), SpriteEffects.None, Constants.DEPTHLIGTHS);
                 MySpriteBatch.End();
 
                 MySpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
@@ -2038,7 +2038,7 @@ namespace ZenleMex
 
                 // Once the interval reaches 60, the roulette stops on the current item and
                 // blinking begins. An interval of 0 means the roulette is idle.
-                if (Globals.EndBonusIntervalFrames >= 60)
+                if (Globals.EndBonusIntervalFrames >= Constants.EndBonusMaxIntervalFrames)
                 {
                     Globals.EndBonusIntervalFrames = 0;
                     Globals.EndBonusWonItem = Globals.EndBonusMonitorItem;
@@ -2049,7 +2049,7 @@ namespace ZenleMex
                 else
                 {
                     Globals.EndBonusMonitorItem++;
-                    if (Globals.EndBonusMonitorItem > 9)
+                    if (Globals.EndBonusMonitorItem > Constants.EndBonusCount)
                     {
                         Globals.EndBonusMonitorItem = 1;
                     }
@@ -2069,7 +2069,7 @@ namespace ZenleMex
             if (Globals.EndBonusActivated && Globals.EndBonusIntervalFrames != 0)
             {
                 Globals.EndBonusChangeIntervalFrames++;
-                if (Globals.EndBonusChangeIntervalFrames >= 10)
+                if (Globals.EndBonusChangeIntervalFrames >= Constants.EndBonusMaxChangeIntervalFrames)
                 {
                     Globals.EndBonusChangeIntervalFrames = 0;
                     Globals.EndBonusIntervalFrames++;
@@ -2223,7 +2223,7 @@ namespace ZenleMex
                 // Sprites more than 100 pixels past either side, or 560 below the bottom, are
                 // queued for removal, except orbiting and anchored sprites whose rectangle can
                 // legitimately swing out.
-                if (MySprite.Rectangle.Right < -100 || MySprite.Rectangle.X > (Globals.LevelWidth * 40) + 100 || MySprite.Rectangle.Y > (Globals.LevelHeight * 40) + 560)
+                if (MySprite.Rectangle.Right < -100 || MySprite.Rectangle.X > (Globals.LevelWidth * Constants.BlockSize) + 100 || MySprite.Rectangle.Y > (Globals.LevelHeight * Constants.BlockSize) + 560)
                 {
                     switch (MySprite.Code)
                     {
@@ -2243,7 +2243,7 @@ namespace ZenleMex
             //**********************************************************
             // Robot and bad robot are updated after the sprites 
             //**********************************************************
-            if (Globals.LevelSectionHasBadRobot && Globals.BadRobot.Rectangle.Y <= (Globals.LevelHeight * 40) + 100)
+            if (Globals.LevelSectionHasBadRobot && Globals.BadRobot.Rectangle.Y <= (Globals.LevelHeight * Constants.BlockSize) + 100)
             {
                 // The bad robot is driven by its AI only until it falls 100 pixels below the
                 // level.
@@ -2288,23 +2288,23 @@ namespace ZenleMex
 
                 Globals.Robot.Update(MyRobotController);
 
-                if (!Globals.Robot.IsDead && Globals.Robot.Position.Y > Globals.LevelHeight * 40)
+                if (!Globals.Robot.IsDead && Globals.Robot.Position.Y > Globals.LevelHeight * Constants.BlockSize)
                 {
                     Globals.Robot.IsDead = true;
                     Rectangle MyRobotKillRectangle = Globals.Robot.Rectangle;
                     // The fall sound is placed at row 7 of the camera, since the robot itself is
                     // already off screen.
-                    MyRobotKillRectangle.Y = Globals.CameraY.Value + 40 * 7;
+                    MyRobotKillRectangle.Y = Globals.CameraY.Value + Constants.BlockSize * 7;
                     Sounds.PlayInRectangle(Sounds.RobotKill, MyRobotKillRectangle);
 
                     Vibration.CreateKillVibration();
                 }
 
-                if (Globals.LevelSectionHasBadRobot && !Globals.BadRobot.IsDead && Globals.BadRobot.Position.Y > Globals.LevelHeight * 40)
+                if (Globals.LevelSectionHasBadRobot && !Globals.BadRobot.IsDead && Globals.BadRobot.Position.Y > Globals.LevelHeight * Constants.BlockSize)
                 {
                     Globals.BadRobot.IsDead = true;
                     Rectangle MyBadRobotKillRectangle = Globals.BadRobot.Rectangle;
-                    MyBadRobotKillRectangle.Y = Globals.CameraY.Value + 40 * 7;
+                    MyBadRobotKillRectangle.Y = Globals.CameraY.Value + Constants.BlockSize * 7;
                     Sounds.PlayInRectangle(Sounds.RobotKill, MyBadRobotKillRectangle);
 
                     Globals.GetPointsForBadRobot();
@@ -2316,7 +2316,7 @@ namespace ZenleMex
                     // below the camera top, which gives the fall time to play.
                     if (Globals.Robot.Position.Y > Globals.CameraY + 40 * 7 * 6)
                     {
-                        Globals.NextPlayBatteries = 1;
+                        Globals.NextPlayBatteries = Constants.SessionStartingBatteries;
                         Globals.NextPlayLaser = false;
 
                         if (Globals.GameMenu.CurrentMenu != ECurrentMenu.GameOver)
@@ -2358,7 +2358,7 @@ namespace ZenleMex
                 }
 
                 // Horizontal movement is stopped once the robot is below the level bottom.
-                if (Globals.Robot.Position.Y > Globals.LevelHeight * 40)
+                if (Globals.Robot.Position.Y > Globals.LevelHeight * Constants.BlockSize)
                 {
                     Globals.Robot.HorizontalVelocity = 0;
                 }
@@ -2375,7 +2375,7 @@ namespace ZenleMex
             {
                 // The fade-in climbs to 40 and the fade-out counts down from it, so the action
                 // runs at 30, when the alpha is still clamped to full black.
-                if (Globals.InGameFadeToBlackLevel == 30)
+                if (Globals.InGameFadeToBlackLevel == Constants.FadeToBlackFramesLength)
                 {
                     switch (Globals.InGameFadeToBlackActionAfter)
                     {
@@ -2383,7 +2383,7 @@ namespace ZenleMex
                             if (Globals.GoToDoor != null)
                             {
                                 // This marker names the end door rather than a real door.
-                                if (Globals.GoToDoor == "[[[END_LEVEL_DOOR]]]")
+                                if (Globals.GoToDoor == Constants.EndDoorText)
                                 {
                                     Globals.GoToDoor = null;
 
@@ -2467,7 +2467,7 @@ namespace ZenleMex
                     {
                         MediaPlayer.Volume = Globals.GameOptions.MusicVolumeFactor * Sounds.FadeToBlackVolume(Globals.InGameFadeToBlackLevel);
                     }
-                    if (Globals.InGameFadeToBlackLevel == 40)
+                    if (Globals.InGameFadeToBlackLevel == Constants.FadeToBlackFramesLength + Constants.FadeToBlackFramesWait)
                     {
                         Globals.InGameFadeToBlackStatus = EFadeToBlackStatus.FadeOut;
                     }
