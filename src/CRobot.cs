@@ -62,7 +62,7 @@ namespace ZenleMex
         public bool IsOnLadder;
         public bool IsUsingLadder;
         public bool WasUsingLadder;
-        public int PBatteries = 1;
+        public int PBatteries = Constants.SessionStartingBatteries;
         public CGameBlock IsOnDoorBlock;
         public bool IsOnIce;
         public bool IsUsingLeftSlope;
@@ -84,9 +84,9 @@ namespace ZenleMex
                 }
                 // Batteries are held in 0..4 for the player. The bad robot is only held at zero or
                 // above, so it can be given more than four.
-                if (!IsBadRobot && PBatteries > 4)
+                if (!IsBadRobot && PBatteries > Constants.MaxBatteries)
                 {
-                    PBatteries = 4;
+                    PBatteries = Constants.MaxBatteries;
                 }
             }
         }
@@ -129,7 +129,7 @@ namespace ZenleMex
             // The bad robot sits at 0.35 and the player at 0.3. The laser arm and light bulb are
             // drawn a millionth away from these values, so each overlay stays tied to its own
             // robot.
-            Depth = IsBadRobot ? 0.35f : 0.3f;
+            Depth = IsBadRobot ? Constants.DEPTHBADROBOT : Constants.DEPTHROBOT;
 
             WalkTexture = Content.Load<Texture2D>(BadPrefix + "RobotWalk");
             JumpTexture = Content.Load<Texture2D>(BadPrefix + "RobotJump");
@@ -157,7 +157,7 @@ namespace ZenleMex
             // While the end-level door is in use, all movement stops. The fade level climbs to 30
             // over 30 frames, and Draw maps it to alpha 255 - 255 * level / 30; for example, level
             // 15 gives alpha 128.
-            if (Globals.GoToDoor != null && Globals.GoToDoor == "[[[END_LEVEL_DOOR]]]")
+            if (Globals.GoToDoor != null && Globals.GoToDoor == Constants.EndDoorText)
             {
                 // Fade the robot out while it goes through the end door.
                 if (UsingEndDoorTransparencyLevel < 30)
@@ -170,17 +170,17 @@ namespace ZenleMex
             {
                 // A dead robot ignores blocks and input. It falls with the normal gravity of 0.51
                 // per frame, capped at 20, from the upward hop that Kill gives it.
-                VerticalVelocity += 0.51f;
-                if (VerticalVelocity > 20f)
+                VerticalVelocity += Constants.Gravity;
+                if (VerticalVelocity > Constants.TerminalVelocity)
                 {
-                    VerticalVelocity = 20f;
+                    VerticalVelocity = Constants.TerminalVelocity;
                 }
                 Position.Y += VerticalVelocity;
                 return;
             }
 
 
-            float gravity = 0.51f;
+            float gravity = Constants.Gravity;
 
             bool isOnOtherFloor = false;
             bool wasOnWater = IsOnWater;
@@ -260,7 +260,7 @@ namespace ZenleMex
                                 // Both test points, 14 pixels in from the left and 16 in from the
                                 // right, must fall inside the robot, so the robot has to cover the
                                 // door across its width.
-                                if (BlockBehind.Rectangle.Bottom + 40 == Rectangle.Bottom)
+                                if (BlockBehind.Rectangle.Bottom + Constants.BlockSize == Rectangle.Bottom)
                                 {
                                     if (Rectangle.Contains(BlockBehind.Rectangle.X + 14, BlockBehind.Rectangle.Y + Convert.ToInt32(ImageOffset.Y * 2)))
                                     {
@@ -272,7 +272,7 @@ namespace ZenleMex
                                                 // The end-level door can be entered only while
                                                 // Globals.EndDoorWidth is 0. An empty destination
                                                 // never makes a usable door.
-                                                if (DoorDestination != "[[[END_LEVEL_DOOR]]]" || (DoorDestination == "[[[END_LEVEL_DOOR]]]" && Globals.EndDoorWidth == 0))
+                                                if (DoorDestination != Constants.EndDoorText || (DoorDestination == Constants.EndDoorText && Globals.EndDoorWidth == 0))
                                                 {
                                                     switch (BlockBehind.Code)
                                                     {
@@ -419,7 +419,7 @@ namespace ZenleMex
             {
                 // Fully submerged, gravity drops from 0.51 to 0.02, so the robot sinks very
                 // slowly.
-                gravity = 0.02f;
+                gravity = Constants.GravityUnderwater;
             }
             if (IsUsingLadder)
             {
@@ -463,7 +463,7 @@ namespace ZenleMex
                             // A takeoff at 6 or more in either direction counts as running and
                             // gives the higher jump. The takeoff speed also becomes the cap on air
                             // control.
-                            WasRunningBeforeJumping = HorizontalVelocity <= -6 || HorizontalVelocity >= 6;
+                            WasRunningBeforeJumping = HorizontalVelocity <= -Constants.MaxVelocityRunning || HorizontalVelocity >= Constants.MaxVelocityRunning;
                             HorizontalVelocityBeforeJumping = Math.Abs(HorizontalVelocity);
                         }
 
@@ -472,19 +472,19 @@ namespace ZenleMex
                         {
                             // -11 is a surface stroke that lifts the robot out of water, -2.02 is
                             // an underwater stroke, and -8.5 or -7.1 is a running or walking jump.
-                            vertical = -11f;
+                            vertical = Constants.RobotJumpVelocityToGoOutOfWater;
                         }
                         else if (IsOnWater && IsHeadOnWater)
                         {
-                            vertical = -202f / 100f;
+                            vertical = Constants.RobotJumpVelocityOnWater;
                         }
                         else
                         {
-                            vertical = WasRunningBeforeJumping ? -85f / 10f : -71f / 10f;
+                            vertical = WasRunningBeforeJumping ? Constants.RobotJumpVelocityRunning : Constants.RobotJumpVelocityWalking;
                         }
                         VerticalVelocity = vertical;
 
-                        if (FramesJumping > 20)
+                        if (FramesJumping > Constants.MaxFramesJumping)
                         {
                             FramesJumping = 0;
                             AllowJump = false;
@@ -496,7 +496,7 @@ namespace ZenleMex
             // Climbing moves 2 pixels per frame and cannot go above LadderTop.
             if (IsUsingLadder && PressedState.Up)
             {
-                TestY -= 2f;
+                TestY -= Constants.RobotUpAndDownVelocityOnLadder;
 
                 if (TestY < LadderTop)
                 {
@@ -505,7 +505,7 @@ namespace ZenleMex
             }
             if (IsUsingLadder && PressedState.Down)
             {
-                TestY += 2f;
+                TestY += Constants.RobotUpAndDownVelocityOnLadder;
             }
 
             // Using a door ends the update at once, so no gravity or collision runs this frame.
@@ -518,12 +518,12 @@ namespace ZenleMex
                 }
                 DoorButtonPressed = true;
                 Globals.GoToDoor = DoorDestination;
-                if (DoorDestination != "[[[END_LEVEL_DOOR]]]")
+                if (DoorDestination != Constants.EndDoorText)
                 {
                     Globals.InGameFadeToBlackStatus = EFadeToBlackStatus.FadeIn;
                     Globals.InGameFadeToBlackActionAfter = EInGameFadeToBlackActionAfter.GoToDoor;
 
-                    if (Globals.GoToDoor == "[[[END_LEVEL_DOOR]]]")
+                    if (Globals.GoToDoor == Constants.EndDoorText)
                     {
                         Globals.InGameFadeToBlackFull = true;
                         Globals.InGameFadeToBlackMusic = true;
@@ -575,13 +575,13 @@ namespace ZenleMex
             // In air, velocity grows by gravity each frame up to 20.
             if (IsOnWater == false)
             {
-                if (VerticalVelocity < 20)
+                if (VerticalVelocity < Constants.TerminalVelocity)
                 {
                     VerticalVelocity += gravity;
                 }
                 else
                 {
-                    VerticalVelocity = 20;
+                    VerticalVelocity = Constants.TerminalVelocity;
                 }
             }
             else if (IsOnWater)
@@ -589,16 +589,16 @@ namespace ZenleMex
                 // In water, sinking speed settles at 2. From below it rises by gravity. From above
                 // 3 it drops by 1.02 per frame, and anything between 2 and 3 snaps to 2. For
                 // example, 6 goes to 4.98, then 3.96, then 2.94, then 2.
-                if (VerticalVelocity < 2)
+                if (VerticalVelocity < Constants.TerminalVelocityUnderwater)
                 {
                     VerticalVelocity += gravity;
                 }
 
-                if (VerticalVelocity > 2)
+                if (VerticalVelocity > Constants.TerminalVelocityUnderwater)
                 {
-                    if (VerticalVelocity > 2 && VerticalVelocity < 3)
+                    if (VerticalVelocity > Constants.TerminalVelocityUnderwater && VerticalVelocity < 3)
                     {
-                        VerticalVelocity = 2;
+                        VerticalVelocity = Constants.TerminalVelocityUnderwater;
                     }
                     else
                     {
@@ -620,7 +620,7 @@ namespace ZenleMex
 
             if (IsOnWater == true)
             {
-                MaxHorizontalVelocity = 2f;
+                MaxHorizontalVelocity = Constants.MaxVelocityUnderwater;
             }
             else
             {
@@ -645,27 +645,27 @@ namespace ZenleMex
                 // Walking uphill on either slope is capped at 4.
                 if ((IsUsingLeftSlope && HorizontalVelocity > 0) || (IsUsingRightSlope && HorizontalVelocity < 0))
                 {
-                    MaxHorizontalVelocity = MathHelper.Clamp(MaxHorizontalVelocity, 0, 4);
+                    MaxHorizontalVelocity = MathHelper.Clamp(MaxHorizontalVelocity, 0, Constants.MaxVelocityOnSlope);
                 }
             }
             if (IsUsingLadder)
             {
                 // Sideways speed on a ladder is capped at 1.
-                MaxHorizontalVelocity = 1;
+                MaxHorizontalVelocity = Constants.MaxVelocityOnLadder;
             }
 
             // Speed changes by 0.25 per frame, so going from 0 to 6 takes 24 frames. On ice, or in
             // water below speed 2, the step is 0.0625, so the same change takes 96 frames.
-            float VelocityInc = 0.25f; // frames for start/stop
+            float VelocityInc = Constants.RobotHorizontalAcceleration; // frames for start/stop
             if (!IsUsingLadder)
             {
                 if (IsOnWater && Math.Abs(HorizontalVelocity) <= 2)
                 {
-                    VelocityInc = 0.0625f; // frames for start/stop
+                    VelocityInc = Constants.RobotHorizontalAccelerationUnderwater; // frames for start/stop
                 }
                 if (IsOnIce && !IsOnWater)
                 {
-                    VelocityInc = 0.0625f; // frames for start/stop
+                    VelocityInc = Constants.RobotHorizontalAccelerationOnIce; // frames for start/stop
                 }
             }
             float ReasonableMaxHorizontalVelocity;
@@ -789,16 +789,16 @@ namespace ZenleMex
             }
             // The robot is kept 20 pixels inside the left edge and 20 pixels inside the right edge
             // of the last block column.
-            if (TestX < 20)
+            if (TestX < Constants.LeftAndRightSafeArea)
             {
-                TestX = 20;
+                TestX = Constants.LeftAndRightSafeArea;
                 HorizontalVelocity = 0;
                 HorizontalVelocityBeforeJumping = 0;
                 HorizontalVelocityBeforeFalling = 0;
             }
-            if (TestX + Width > Globals.Block2PixelX(Globals.LevelWidth - 1) + 40 - 20)
+            if (TestX + Width > Globals.Block2PixelX(Globals.LevelWidth - 1) + Constants.BlockSize - Constants.LeftAndRightSafeArea)
             {
-                TestX = Globals.Block2PixelX(Globals.LevelWidth - 1) + 40 - Width - 20;
+                TestX = Globals.Block2PixelX(Globals.LevelWidth - 1) + Constants.BlockSize - Width - Constants.LeftAndRightSafeArea;
                 HorizontalVelocity = 0;
                 HorizontalVelocityBeforeJumping = 0;
                 HorizontalVelocityBeforeFalling = 0;
@@ -913,7 +913,7 @@ namespace ZenleMex
                             TouchedCeilingBlock1 = CurrentTop;
                             TouchedCeilingBlock2 = null;
                         }
-                        else if (VerticalVelocity >= 0 && blocky == Globals.Pixel2BlockY(Convert.ToInt32(TestY) + Rectangle.Height) && PreviousRectangle.Bottom == Globals.Block2PixelY(blocky) && Math.Abs(HorizontalVelocity) == 6 && Globals.LevelBlocksFilter(blockx - 1, blocky) != null && Globals.LevelBlocksFilter(blockx - 1, blocky).IsSolid != ESolid.No && Globals.LevelBlocksFilter(blockx + 1, blocky) != null && Globals.LevelBlocksFilter(blockx + 1, blocky).IsSolid != ESolid.No)
+                        else if (VerticalVelocity >= 0 && blocky == Globals.Pixel2BlockY(Convert.ToInt32(TestY) + Rectangle.Height) && PreviousRectangle.Bottom == Globals.Block2PixelY(blocky) && Math.Abs(HorizontalVelocity) == Constants.MaxVelocityRunning && Globals.LevelBlocksFilter(blockx - 1, blocky) != null && Globals.LevelBlocksFilter(blockx - 1, blocky).IsSolid != ESolid.No && Globals.LevelBlocksFilter(blockx + 1, blocky) != null && Globals.LevelBlocksFilter(blockx + 1, blocky).IsSolid != ESolid.No)
                         {
                             TouchingFloor = true;
                             PointsOfContact.Add(new Point(blockx, blocky));
@@ -1136,13 +1136,13 @@ namespace ZenleMex
                             }
                         }
                     }
-                    if (TestX < 20)
+                    if (TestX < Constants.LeftAndRightSafeArea)
                     {
-                        TestX = 20;
+                        TestX = Constants.LeftAndRightSafeArea;
                     }
-                    if (TestX + Width > Globals.Block2PixelX(Globals.LevelWidth - 1) + 40 - 20)
+                    if (TestX + Width > Globals.Block2PixelX(Globals.LevelWidth - 1) + Constants.BlockSize - Constants.LeftAndRightSafeArea)
                     {
-                        TestX = Globals.Block2PixelX(Globals.LevelWidth - 1) + 40 - Width - 20;
+                        TestX = Globals.Block2PixelX(Globals.LevelWidth - 1) + Constants.BlockSize - Width - Constants.LeftAndRightSafeArea;
                     }
                 }
 
@@ -1192,7 +1192,7 @@ namespace ZenleMex
                         // the sprites above it and awards points.
                         Globals.LevelBlocks[Bloque.BlockLayer, Bloque.BlockX, Bloque.BlockY] = null;
                         CGameSprite.StartBrokenBlock(Bloque.Rectangle.X, Bloque.Rectangle.Y, Bloque.Texture2D, VerticalVelocity, false);
-                        Globals.MakeSpritesJump(Bloque, -7);
+                        Globals.MakeSpritesJump(Bloque, Constants.MakeSpritesJumpVerticalVelocity);
                         Globals.GetPointsForBrick();
 
                     }
@@ -1215,7 +1215,7 @@ namespace ZenleMex
                         {
                             if (TestX + Width >= Bloque.Rectangle.Right)
                             {
-                                d = 40;
+                                d = Constants.BlockSize;
                             }
                             else
                             {
@@ -1226,7 +1226,7 @@ namespace ZenleMex
                         {
                             if (TestX <= Bloque.Rectangle.X)
                             {
-                                d = 40;
+                                d = Constants.BlockSize;
                             }
                             else
                             {
@@ -1287,7 +1287,7 @@ namespace ZenleMex
                 // possible on a ladder or while facing front or back.
                 if (PressedState.Fire && !PreviousPressedState.Fire && HasLaser && CanFireCounter == 0 && !IsUsingLadder && Texture != BackTexture && Texture != FrontTexture)
                 {
-                    CanFireCounter = 40;
+                    CanFireCounter = Constants.FramesBetweenFires;
                     CGameSprite Laser = (CGameSprite)GameElements.GetGameSpriteByCode(IsBadRobot ? ESpriteCode.EnemyLaser : ESpriteCode.RobotLaser).Clone();
                     // The laser spawns 14 pixels below the robot's top, adjusted by both image
                     // offsets, and 2 pixels to the side it faces. It moves at 15 per frame.
@@ -1296,12 +1296,12 @@ namespace ZenleMex
 
                     if (LookingRight)
                     {
-                        Laser.HorizontalVelocity = 15;
+                        Laser.HorizontalVelocity = Constants.LaserVelocity;
                         Laser.Rectangle.X = Rectangle.X + 2;
                     }
                     else
                     {
-                        Laser.HorizontalVelocity = -15;
+                        Laser.HorizontalVelocity = -Constants.LaserVelocity;
                         Laser.Rectangle.X = Rectangle.X - 2;
                     }
                     Laser.LookingRight = LookingRight;
@@ -1408,7 +1408,7 @@ namespace ZenleMex
                                 break;
                             case ESpriteCode.BonusInvulnerability:
                                 Invulnerable = EInvulnerable.YesBonus;
-                                InvulnerableFrames = 600;
+                                InvulnerableFrames = Constants.InvulnerabilityForBonusLength;
                                 Globals.LevelSpritesToRemove.Add(Sprite);
                                 Globals.GetPointsForSprite(Sprite);
                                 Sounds.PlayInRectangle(Sounds.Item, Rectangle);
@@ -1528,7 +1528,7 @@ namespace ZenleMex
                                 // the robot's feet. The robot must stand still below running
                                 // speed, on the floor, with its bottom level with the sprite's
                                 // bottom.
-                                if (Sprite.Rectangle.Intersects(new Rectangle(Rectangle.X + (Rectangle.Width - 2) / 2, Rectangle.Bottom - 1, 2, 1)) && PressedState.Use && System.Math.Abs(HorizontalVelocity) < 6 && VerticalVelocity == 0 && AllowJump)
+                                if (Sprite.Rectangle.Intersects(new Rectangle(Rectangle.X + (Rectangle.Width - 2) / 2, Rectangle.Bottom - 1, 2, 1)) && PressedState.Use && System.Math.Abs(HorizontalVelocity) < Constants.MaxVelocityRunning && VerticalVelocity == 0 && AllowJump)
                                 {
                                     if (Rectangle.Bottom == Sprite.Rectangle.Bottom)
                                     {
@@ -1561,7 +1561,7 @@ namespace ZenleMex
                             case ESpriteCode.InfoMonitor:
                                 if (Sprite.Rectangle.Intersects(new Rectangle(Rectangle.X + (Rectangle.Width - 2) / 2, Rectangle.Bottom - 1, 2, 1)))
                                 {
-                                    if (PressedState.Use && System.Math.Abs(HorizontalVelocity) < 6 && VerticalVelocity == 0 && AllowJump)
+                                    if (PressedState.Use && System.Math.Abs(HorizontalVelocity) < Constants.MaxVelocityRunning && VerticalVelocity == 0 && AllowJump)
                                     {
                                         if (Rectangle.Bottom == Sprite.Rectangle.Bottom)
                                         {
@@ -1653,9 +1653,9 @@ namespace ZenleMex
                     return;
                 }
                 Invulnerable = EInvulnerable.YesDamaged;
-                InvulnerableFrames = 300;
+                InvulnerableFrames = Constants.InvulnerabilityForDamageLength;
                 IsUsingLadder = false;
-                DisallowLadderCounter = 30;
+                DisallowLadderCounter = Constants.DisallowLadderAfterDamageFramesLength;
                 LeverButtonPressed = false;
 
                 float VerticalVelocityAfter = IsOnWater ? -1.2f : -5;
@@ -1774,7 +1774,7 @@ namespace ZenleMex
 
             if (!IsBadRobot)
             {
-                if (Globals.InGameFadeToBlackStatus == EFadeToBlackStatus.FadeIn || (Globals.GoToDoor != null && Globals.GoToDoor == "[[[END_LEVEL_DOOR]]]"))
+                if (Globals.InGameFadeToBlackStatus == EFadeToBlackStatus.FadeIn || (Globals.GoToDoor != null && Globals.GoToDoor == Constants.EndDoorText))
                 {
                     Texture = BackTexture;
                 }
@@ -1814,7 +1814,7 @@ namespace ZenleMex
                 // The robot blinks black every 5th frame while more than 120 frames remain, then
                 // every 15th frame. Green and yellow mark the bonus; red and orange-red mark
                 // damage.
-                if (InvulnerableFrames > 120)
+                if (InvulnerableFrames > Constants.InvulnerabilityWarningLength)
                 {
                     if (InvulnerableFrames % 5 == 0)
                     {
@@ -1937,7 +1937,7 @@ namespace ZenleMex
 
             // The laser arm goes just behind the body when the robot faces left or front, and just
             // in front otherwise.
-            float DepthLaser = Depth + (FlipOnlyPlayer == SpriteEffects.FlipHorizontally || Texture == FrontTexture ? 0.000001f : -0.000001f);
+            float DepthLaser = Depth + (FlipOnlyPlayer == SpriteEffects.FlipHorizontally || Texture == FrontTexture ? Constants.DEPTHINCREMENT : -Constants.DEPTHINCREMENT);
 
             Texture2D ShowLaser;
             if (Texture == FrontTexture)
@@ -1966,7 +1966,7 @@ namespace ZenleMex
 
             if (Globals.HasLightBulb && !IsBadRobot)
             {
-                float DepthLightBulb = Depth - 0.000001f;
+                float DepthLightBulb = Depth - Constants.DEPTHINCREMENT;
                 Texture2D ShowLightBulb = null;
                 // The light bulb is hidden on the plain back pose and uses its back image on the
                 // ladder.
@@ -2019,7 +2019,7 @@ namespace ZenleMex
             VerticalVelocity = -15;
             // Depth 0.1 moves the dying robot to a different layer from the living robots, and the
             // -15 velocity gives the upward hop before the fall in Update.
-            Depth = 0.1f;
+            Depth = Constants.DEPTHGAMETOPMOST;
             Sounds.PlayInRectangle(Sounds.RobotKill, Rectangle);
             if (!IsBadRobot)
             {
