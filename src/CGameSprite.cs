@@ -71,7 +71,7 @@ namespace ZenleMex
         public bool LookingRight = true;
         public int WaitAndChangeHorizontalVelocityTimer = -1;
         public int WaitAndChangeVerticalVelocityTimer = -1;
-        public float Depth = 0.4f;
+        public float Depth = Constants.DEPTHSPRITES;
         public Vector2 Origin = new Vector2(0, 0);
         public bool IgnoreCollisionWithSpritesLayer = true;
         public int PInterval = 10 * 12;
@@ -149,64 +149,64 @@ namespace ZenleMex
                 case ESpriteCode.BonusInvulnerability:
                 case ESpriteCode.BonusLaser:
                 case ESpriteCode.BonusLightBulb:
-                    this.Depth = 0.43f;
+                    this.Depth = Constants.DEPTHBONUSITEMS;
                     break;
                 case ESpriteCode.Chip:
                 case ESpriteCode.ChipX10:
                 case ESpriteCode.CardRed:
                 case ESpriteCode.CardGreen:
                 case ESpriteCode.CardYellow:
-                    this.Depth = 0.49f;
+                    this.Depth = Constants.DEPTHCHIPS;
                     break;
                 case ESpriteCode.SpikesTank:
-                    this.Depth = 0.39f;
+                    this.Depth = Constants.DEPTHSPIKESTANK;
                     break;
                 case ESpriteCode.Cannon:
-                    this.Depth = 0.44f;
+                    this.Depth = Constants.DEPTHTCANNON;
                     break;
                 case ESpriteCode.EnemyLaser:
-                    this.Depth = 0.41f;
+                    this.Depth = Constants.DEPTHENEMYLASER;
                     break;
                 case ESpriteCode.CannonBall:
-                    this.Depth = 0.45f;
+                    this.Depth = Constants.DEPTHCANNONBALL;
                     break;
                 case ESpriteCode.RollingSpikesBall:
-                    this.Depth = 0.38f;
+                    this.Depth = Constants.DEPTHROLLINGSPIKESBALL;
                     break;
                 case ESpriteCode.SpikesBall:
-                    this.Depth = 0.37f;
+                    this.Depth = Constants.DEPTHSPIKESBALL;
                     break;
                 case ESpriteCode.LavaDrop:
                     this.Depth = 0.06f;
                     break;
                 case ESpriteCode.CircularSpikesBall:
-                    this.Depth = 0.27f;
+                    this.Depth = Constants.DEPTHCIRCULARSPIKESBALL;
                     break;
                 case ESpriteCode.Saw:
-                    this.Depth = 0.23f;
+                    this.Depth = Constants.DEPTHSAWS;
                     break;
                 case ESpriteCode.LaserHorizontalRed:
                 case ESpriteCode.LaserVerticalRed:
                 case ESpriteCode.LaserHorizontalGreen:
                 case ESpriteCode.LaserVerticalGreen:
-                    this.Depth = 0.26f;
+                    this.Depth = Constants.DEPTHLASERS;
                     break;
                 case ESpriteCode.LeverRed:
                 case ESpriteCode.LeverGreen:
                 case ESpriteCode.LeverYellow:
                 case ESpriteCode.Trampoline:
                 case ESpriteCode.EndTrampoline:
-                    this.Depth = 0.48f;
+                    this.Depth = Constants.DEPTHTRAMPOLINESANDLEVERS;
                     break;
                 case ESpriteCode.FallingBlockFloor:
                 case ESpriteCode.FallingBlockCeiling:
-                    this.Depth = 0.42f;
+                    this.Depth = Constants.DEPTHFALLINGBLOCKS;
                     break;
                 case ESpriteCode.MobilePlatform:
-                    this.Depth = 0.46f;
+                    this.Depth = Constants.DEPTHMOBILEPLATFORMS;
                     break;
                 default:
-                    this.Depth = 0.4f;
+                    this.Depth = Constants.DEPTHSPRITES;
                     break;
             }
 
@@ -588,7 +588,7 @@ namespace ZenleMex
         }
 
         /// <summary>
-        /// Killing only starts the death jump and lowers the sprite behind the level. Points and
+        /// Killing only starts the death jump and brings the sprite in front of the level. Points and
         /// sound are given only for destroyable enemies, and only once.
         /// </summary>
         public void Kill(bool SmallJump)
@@ -597,7 +597,7 @@ namespace ZenleMex
 
             this.IsDead = true;
             this.VerticalVelocity = -5f * (SmallJump ? 1 : 1.5f);
-            this.Depth = 0.1f;
+            this.Depth = Constants.DEPTHGAMETOPMOST;
 
             if (this.CanBeDestroyed())
             {
@@ -629,7 +629,7 @@ namespace ZenleMex
                     Sprite.BrokenBrickPieceY = VerticalIteration;
                     Sprite.HorizontalVelocity = (HorizontalIteration == 0 ? -1 : 1) * (VerticalIteration == 0 ? 2 : 1);
                     Sprite.VerticalVelocity = VerticalVelocity * (VerticalIteration == 0 ? 1.3f : 1);
-                    Sprite.Depth = 0.1f;
+                    Sprite.Depth = Constants.DEPTHGAMETOPMOST;
                     Sprite.Update();
                     if (AddAfter)
                     {
@@ -641,7 +641,7 @@ namespace ZenleMex
                     }
                 }
             }
-            Sounds.PlayInRectangle(Sounds.Bricks, new Rectangle(X, Y, 40, 40));
+            Sounds.PlayInRectangle(Sounds.Bricks, new Rectangle(X, Y, Constants.BlockSize, Constants.BlockSize));
         }
 
         /// <summary>
@@ -657,7 +657,7 @@ namespace ZenleMex
             CGameSprite Sprite = (CGameSprite)GameElements.GetGameSpriteByCode(BonusCode).Clone();
             Sprite.IsBonus = true;
             Sprite.IsBonusComingOut = true;
-            Sprite.Depth = 0.61f;
+            Sprite.Depth = Constants.DEPTHBONUSITEMSCOMINGOUT;
             Sprite.SourceBlock = BlockSource;
             Sprite.StartingHorizontalVelocity = BlockSource.BonusGoRight ? Math.Abs(Sprite.HorizontalVelocity) : -Math.Abs(Sprite.HorizontalVelocity);
             Sprite.StartingVerticalVelocity = 0;
@@ -684,12 +684,12 @@ namespace ZenleMex
             BrickAnimationSprite.SourceBlock.Visible = false;
             BrickAnimationSprite.Rectangle.Location = BrickAnimationSprite.SourceBlock.Rectangle.Location;
             BrickAnimationSprite.HorizontalVelocity = 0;
-            BrickAnimationSprite.VerticalVelocity = -4f / (Globals.Robot.IsOnWater ? 1.5f : 1);
+            BrickAnimationSprite.VerticalVelocity = Constants.QuestionBlockJumpVelocity / (Globals.Robot.IsOnWater ? 1.5f : 1);
             BrickAnimationSprite.IsDead = true;
             BrickAnimationSprite.Update();
             Globals.LevelSpritesToAdd.Add(BrickAnimationSprite);
 
-            Globals.MakeSpritesJump(BlockSource, -7f / (Globals.Robot.IsOnWater ? 1.5f : 1));
+            Globals.MakeSpritesJump(BlockSource, Constants.MakeSpritesJumpVerticalVelocity / (Globals.Robot.IsOnWater ? 1.5f : 1));
 
             if (Sprite.Code == ESpriteCode.BonusChip)
             {
@@ -745,7 +745,7 @@ namespace ZenleMex
                 Globals.LevelSpritesToAdd.Add(RA3);
                 Globals.LevelSpritesToAdd.Add(RA4);
                 Globals.LevelSpritesToAdd.Add(RA5);
-                RASpeed = Globals.GetWorldDifficulty(3, 10);
+                RASpeed = Globals.GetWorldDifficulty(Constants.RASpeedFirstWorld, Constants.RASpeedLastWorld);
                 // Wait steps last 30 / RASpeed updates. Example: RASpeed 3 gives 10 updates.
                 RAWaitFramesBetweenSteps = (int)(30 / RASpeed);
                 RAEnemySpeedBeforeGrab = -2;
@@ -814,7 +814,7 @@ namespace ZenleMex
                     {
                         RAEnemyCounter++;
                         // Every Nth tank (N from difficulty, between 11 and 5) is a spikes tank.
-                        ESpriteCode EnemyCode = RAEnemyCounter % Globals.GetWorldDifficultyInteger(11, 5) == 0 ? ESpriteCode.SpikesTank : ESpriteCode.Tank;
+                        ESpriteCode EnemyCode = RAEnemyCounter % Globals.GetWorldDifficultyInteger(Constants.RASpikesTankIntervalFirstWorld, Constants.RASpikesTankIntervalLastWorld) == 0 ? ESpriteCode.SpikesTank : ESpriteCode.Tank;
                         RACarrySprite = (CGameSprite)GameElements.GetGameSpriteByCode(EnemyCode).Clone();
                         RACarrySprite.Rectangle.Y = Rectangle.Y + 40 + (40 - RACarrySprite.Rectangle.Height);
                         RACarrySprite.Rectangle.X = Globals.Block2PixelX(Globals.LevelWidth);
@@ -1377,7 +1377,7 @@ namespace ZenleMex
             // Gravity is 0.51 per update (0.68 for a falling block), and the fall speed is capped
             // at 20. Fliers, shots, platforms and sprites with gravity turned off skip gravity
             // unless dead.
-            if (VerticalVelocity < 20)
+            if (VerticalVelocity < Constants.TerminalVelocity)
             {
                 if (this.IsDead || (!this.IsBonusComingOut && !this.IsGravityDisabled
                     && Code != ESpriteCode.Submarine
@@ -1389,7 +1389,7 @@ namespace ZenleMex
                     && Code != ESpriteCode.RobotLaser
                     && Code != ESpriteCode.EnemyLaser))
                 {
-                    VerticalVelocity += 0.51f;
+                    VerticalVelocity += Constants.Gravity;
                     if (FallingBlockIsFalling)
                     {
                         VerticalVelocity += 0.17f;
@@ -1398,7 +1398,7 @@ namespace ZenleMex
             }
             else
             {
-                VerticalVelocity = 20;
+                VerticalVelocity = Constants.TerminalVelocity;
             }
 
             // A lava drop is hidden while still moving up or falling slowly, so it appears only as
@@ -1485,7 +1485,7 @@ namespace ZenleMex
                     Rectangle NextBlockRect = Globals.Block2Rectangle(CurrentBlock.BlockX + Convert.ToInt32(HorizontalVelocity), CurrentBlock.BlockY + Convert.ToInt32(VerticalVelocity));
                     // A 40x40 box centred on the platform's new position is tested against the
                     // next block. The platform may only go into blocks marked as platform path.
-                    Rectangle SpriteNextRect = new Rectangle(XNew + (Rectangle.Width - 40) / 2, YNew + (Rectangle.Height - 40) / 2, 40, 40);
+                    Rectangle SpriteNextRect = new Rectangle(XNew + (Rectangle.Width - Constants.BlockSize) / 2, YNew + (Rectangle.Height - Constants.BlockSize) / 2, Constants.BlockSize, Constants.BlockSize);
 
                     MobilePlatformRealXMovement = Convert.ToInt32(HorizontalVelocity);
                     MobilePlatformRealYMovement = Convert.ToInt32(VerticalVelocity);
@@ -1498,10 +1498,10 @@ namespace ZenleMex
                         MobilePlatformRealYMovement = 0;
                         if (OtherCollision)
                         {
-                            WaitAndChangeHorizontalVelocityTimer = 60;
+                            WaitAndChangeHorizontalVelocityTimer = Constants.WaitAndTurnFramesForMobylePlatform;
                             WaitAndChangeNewHorizontalVelocity = HorizontalVelocity * -1;
                             HorizontalVelocity = 0;
-                            WaitAndChangeVerticalVelocityTimer = 60;
+                            WaitAndChangeVerticalVelocityTimer = Constants.WaitAndTurnFramesForMobylePlatform;
                             WaitAndChangeNewVerticalVelocity = VerticalVelocity * -1;
                             VerticalVelocity = 0;
                         }
@@ -1523,7 +1523,7 @@ namespace ZenleMex
                             }
                             else
                             {
-                                WaitAndChangeHorizontalVelocityTimer = 60;
+                                WaitAndChangeHorizontalVelocityTimer = Constants.WaitAndTurnFramesForMobylePlatform;
                                 WaitAndChangeNewHorizontalVelocity = HorizontalVelocity * -1;
                                 this.HorizontalVelocity = 0;
                             }
@@ -1545,7 +1545,7 @@ namespace ZenleMex
                             }
                             else
                             {
-                                WaitAndChangeVerticalVelocityTimer = 60;
+                                WaitAndChangeVerticalVelocityTimer = Constants.WaitAndTurnFramesForMobylePlatform;
                                 WaitAndChangeNewVerticalVelocity = VerticalVelocity * -1;
                                 this.VerticalVelocity = 0;
                             }
@@ -1561,12 +1561,12 @@ namespace ZenleMex
                     if (this.Code == ESpriteCode.BonusChip)
                     {
                         // A chip thrown out is done emerging 10 pixels above the block and falls
-                        // behind the level (depth 0.1). Other bonuses stop at the block top and
+                        // in front of the level (depth 0.1). Other bonuses stop at the block top and
                         // start moving.
                         if (this.Rectangle.Y <= this.SourceBlock.Rectangle.Y - Rectangle.Height - 10)
                         {
                             this.IsBonusComingOut = false;
-                            this.Depth = 0.1f;
+                            this.Depth = Constants.DEPTHGAMETOPMOST;
                         }
                     }
                     else
@@ -1574,7 +1574,7 @@ namespace ZenleMex
                         if (this.Rectangle.Y <= this.SourceBlock.Rectangle.Y - Rectangle.Height)
                         {
                             this.IsBonusComingOut = false;
-                            this.Depth = 0.43f;
+                            this.Depth = Constants.DEPTHBONUSITEMS;
                             this.HorizontalVelocity = this.StartingHorizontalVelocity;
                         }
                     }
@@ -1718,16 +1718,16 @@ namespace ZenleMex
             // carried by the arm) may leave it.
             if (Code != ESpriteCode.RollingSpikesBall && Code != ESpriteCode.LavaDrop && Code != ESpriteCode.CannonBall && Code != ESpriteCode.RobotLaser && Code != ESpriteCode.EnemyLaser && !IsBonus && !IgnoreLeftAndRightSafeArea)
             {
-                if (XNew < 20)
+                if (XNew < Constants.LeftAndRightSafeArea)
                 {
-                    XNew = 20;
+                    XNew = Constants.LeftAndRightSafeArea;
                     ChangeVelocity = true;
                 }
                 // Right limit: the last column's left X plus the 40-pixel block width, minus the
                 // 20-pixel margin.
-                if (XNew + Rectangle.Width > Globals.Block2PixelX(Globals.LevelWidth - 1) + 40 - 20)
+                if (XNew + Rectangle.Width > Globals.Block2PixelX(Globals.LevelWidth - 1) + Constants.BlockSize - Constants.LeftAndRightSafeArea)
                 {
-                    XNew = Globals.Block2PixelX(Globals.LevelWidth - 1) + 40 - Rectangle.Width - 20;
+                    XNew = Globals.Block2PixelX(Globals.LevelWidth - 1) + Constants.BlockSize - Rectangle.Width - Constants.LeftAndRightSafeArea;
                     ChangeVelocity = true;
                 }
             }
@@ -1885,14 +1885,14 @@ namespace ZenleMex
                 if (VerticalVelocity < 0 && YNew < 0)
                 {
                     YNew = 0;
-                    WaitAndChangeVerticalVelocityTimer = Code == ESpriteCode.SpikesBall ? 0 : 30;
+                    WaitAndChangeVerticalVelocityTimer = Code == ESpriteCode.SpikesBall ? 0 : Constants.WaitAndTurnFrames;
                     WaitAndChangeNewVerticalVelocity = VerticalVelocity * -1;
                     VerticalVelocity = 0;
                 }
-                if (VerticalVelocity > 0 && YNew + Rectangle.Height > Globals.Block2PixelY(Globals.LevelHeight - 1) + 40)
+                if (VerticalVelocity > 0 && YNew + Rectangle.Height > Globals.Block2PixelY(Globals.LevelHeight - 1) + Constants.BlockSize)
                 {
-                    YNew = Globals.Block2PixelY(Globals.LevelHeight - 1) + 40 - Rectangle.Height;
-                    WaitAndChangeVerticalVelocityTimer = Code == ESpriteCode.SpikesBall ? 0 : 30;
+                    YNew = Globals.Block2PixelY(Globals.LevelHeight - 1) + Constants.BlockSize - Rectangle.Height;
+                    WaitAndChangeVerticalVelocityTimer = Code == ESpriteCode.SpikesBall ? 0 : Constants.WaitAndTurnFrames;
                     WaitAndChangeNewVerticalVelocity = VerticalVelocity * -1;
                     VerticalVelocity = 0;
                 }
@@ -1911,7 +1911,7 @@ namespace ZenleMex
                     case ESpriteCode.HelicopterYellow:
                     case ESpriteCode.SpikesBall:
                     case ESpriteCode.Submarine:
-                        WaitAndChangeVerticalVelocityTimer = Code == ESpriteCode.SpikesBall ? 0 : 30;
+                        WaitAndChangeVerticalVelocityTimer = Code == ESpriteCode.SpikesBall ? 0 : Constants.WaitAndTurnFrames;
                         WaitAndChangeNewVerticalVelocity = VerticalVelocity * -1;
                         break;
                     case ESpriteCode.FallingBlockFloor:
@@ -1932,7 +1932,7 @@ namespace ZenleMex
                     case ESpriteCode.HelicopterYellow:
                     case ESpriteCode.SpikesBall:
                     case ESpriteCode.Submarine:
-                        WaitAndChangeVerticalVelocityTimer = Code == ESpriteCode.SpikesBall ? 0 : 30;
+                        WaitAndChangeVerticalVelocityTimer = Code == ESpriteCode.SpikesBall ? 0 : Constants.WaitAndTurnFrames;
                         WaitAndChangeNewVerticalVelocity = VerticalVelocity * -1;
                         break;
                 }
@@ -1986,7 +1986,7 @@ namespace ZenleMex
                                 {
                                     // Ordinary enemies stop for 30 updates, then go back the way
                                     // they came.
-                                    WaitAndChangeHorizontalVelocityTimer = 30;
+                                    WaitAndChangeHorizontalVelocityTimer = Constants.WaitAndTurnFrames;
                                     WaitAndChangeNewHorizontalVelocity = HorizontalVelocity * -1;
                                     this.HorizontalVelocity = 0;
                                 }
@@ -2012,12 +2012,12 @@ namespace ZenleMex
                     if (this.LookingRight)
                     {
                         sp.Rectangle.X = this.Rectangle.X + 2;
-                        sp.HorizontalVelocity = 15;
+                        sp.HorizontalVelocity = Constants.LaserVelocity;
                     }
                     else
                     {
                         sp.Rectangle.X = this.Rectangle.X - 2;
-                        sp.HorizontalVelocity = -15;
+                        sp.HorizontalVelocity = -Constants.LaserVelocity;
                     }
                     sp.LookingRight = LookingRight;
                     Globals.LevelSpritesToAdd.Add(sp);
