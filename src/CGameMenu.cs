@@ -66,7 +66,7 @@ namespace ZenleMex
                     if (PressedState.AnyMenuPressed)
                     {
                         HideMenuCounter = 0;
-                        WaitToRepeatKeyCounter = 25;
+                        WaitToRepeatKeyCounter = Constants.WaitToRepeatKeyLongPause;
                         CurrentMenu = MenuBeforeHiding;
                         return;
                     }
@@ -79,7 +79,7 @@ namespace ZenleMex
                     if (PressedState.AnyMenuPressed) { HideMenuCounter = 0; }
                     // After 7 × 60 = 420 updates with no menu input, the menu hides so the demo
                     // replay can be seen. Only the main menu hides this way.
-                    if (HideMenuCounter >= 7 * 60)
+                    if (HideMenuCounter >= Constants.HideMenuSeconds * 60)
                     {
                         switch (CurrentMenu)
                         {
@@ -222,7 +222,7 @@ namespace ZenleMex
                                 {
                                     // Volume keys wait 25 frames before auto-repeat and then
                                     // repeat every 5 frames, faster than the level selector.
-                                    WaitToRepeatKeyCounter = !PreviousPressedState.MenuLeft ? 25 : 5;
+                                    WaitToRepeatKeyCounter = !PreviousPressedState.MenuLeft ? Constants.WaitToRepeatKeyLongPause : Constants.WaitToRepeatKeyShortPause;
                                     // Volume bars are kept in the range 0 to 30. At either limit
                                     // no sound plays, but the volume is still applied again.
                                     if (this.SelectedIndex == 0 && Globals.GameOptions.SoundVolumeBars > 0) { Globals.GameOptions.SoundVolumeBars--; Sounds.MenuMove.Play(); }
@@ -240,9 +240,9 @@ namespace ZenleMex
                                 if (!PreviousPressedState.MenuRight ||
                                     (PreviousPressedState.MenuRight && WaitToRepeatKeyCounter == 0))
                                 {
-                                    WaitToRepeatKeyCounter = !PreviousPressedState.MenuRight ? 25 : 5;
-                                    if (this.SelectedIndex == 0 && Globals.GameOptions.SoundVolumeBars < 30) { Globals.GameOptions.SoundVolumeBars++; Sounds.MenuMove.Play(); }
-                                    if (this.SelectedIndex == 1 && Globals.GameOptions.MusicVolumeBars < 30) { Globals.GameOptions.MusicVolumeBars++; Sounds.MenuMove.Play(); }
+                                    WaitToRepeatKeyCounter = !PreviousPressedState.MenuRight ? Constants.WaitToRepeatKeyLongPause : Constants.WaitToRepeatKeyShortPause;
+                                    if (this.SelectedIndex == 0 && Globals.GameOptions.SoundVolumeBars < Constants.TotalVolumeBars) { Globals.GameOptions.SoundVolumeBars++; Sounds.MenuMove.Play(); }
+                                    if (this.SelectedIndex == 1 && Globals.GameOptions.MusicVolumeBars < Constants.TotalVolumeBars) { Globals.GameOptions.MusicVolumeBars++; Sounds.MenuMove.Play(); }
                                     SoundEffect.MasterVolume = Globals.GameOptions.SoundVolumeFactor;
                                     MediaPlayer.Volume = Globals.GameOptions.MusicVolumeFactor;
                                     return;
@@ -270,7 +270,7 @@ namespace ZenleMex
                         {
                             // The first press waits 25 frames before auto-repeat begins. After
                             // that, each repeat waits 10 frames.
-                            WaitToRepeatKeyCounter = !PreviousPressedState.MenuLeft ? 25 : 10;
+                            WaitToRepeatKeyCounter = !PreviousPressedState.MenuLeft ? Constants.WaitToRepeatKeyLongPause : Constants.WaitToRepeatKeyMediumPause;
                             switch (this.SelectedIndex)
                             {
                                 case 0: if (this.LevelSelectorMenu_World > 1) { this.LevelSelectorMenu_World--; Sounds.MenuMove.Play(); } break;
@@ -284,7 +284,7 @@ namespace ZenleMex
                         if (!PreviousPressedState.MenuRight ||
                                     (PreviousPressedState.MenuRight && WaitToRepeatKeyCounter == 0))
                         {
-                            WaitToRepeatKeyCounter = !PreviousPressedState.MenuRight ? 25 : 10;
+                            WaitToRepeatKeyCounter = !PreviousPressedState.MenuRight ? Constants.WaitToRepeatKeyLongPause : Constants.WaitToRepeatKeyMediumPause;
                             switch (this.SelectedIndex)
                             {
                                 case 0: if (this.LevelSelectorMenu_World < Globals.LastWorld) { this.LevelSelectorMenu_World++; Sounds.MenuMove.Play(); } break;
@@ -484,14 +484,14 @@ namespace ZenleMex
             {
                 // The bottom bar is filled block by block across the 1200-pixel width, at the
                 // block row holding y = 560.
-                for (TempBlockX = 0; TempBlockX <= Globals.Pixel2BlockX(1200); TempBlockX++)
+                for (TempBlockX = 0; TempBlockX <= Globals.Pixel2BlockX(Constants.ScreenWidth); TempBlockX++)
                 {
-                    MySpriteBatch.Draw(Textures.Black, Globals.Block2Pixel(TempBlockX, Globals.Pixel2BlockY(560)), Color.White);
+                    MySpriteBatch.Draw(Textures.Black, Globals.Block2Pixel(TempBlockX, Globals.Pixel2BlockY(Constants.ScreenHeight)), Color.White);
                 }
             
                 TempOffsetInBlockLetter = new Vector2(0.0f, 3.0f);
-                MySpriteBatch.DrawString(Textures.PericlesSpriteFont, (Globals.IsTrial ? Texts.TrialMode : Texts.FullMode), Globals.Block2Pixel(1, 14) + TempOffsetInBlockLetter, TextColor);
-                MySpriteBatch.DrawString(Textures.PericlesSpriteFont, Texts.Version, new Vector2(1160 - Convert.ToInt32(Textures.PericlesSpriteFont.MeasureString(Texts.Version).X), Globals.Block2PixelY(14)) + TempOffsetInBlockLetter, TextColor);
+                MySpriteBatch.DrawString(Textures.PericlesSpriteFont, (Globals.IsTrial ? Texts.TrialMode : Texts.FullMode), Globals.Block2Pixel(1, Constants.ScoreBlockY) + TempOffsetInBlockLetter, TextColor);
+                MySpriteBatch.DrawString(Textures.PericlesSpriteFont, Texts.Version, new Vector2(1160 - Convert.ToInt32(Textures.PericlesSpriteFont.MeasureString(Texts.Version).X), Globals.Block2PixelY(Constants.ScoreBlockY)) + TempOffsetInBlockLetter, TextColor);
             }
 
             if (CurrentMenu == ECurrentMenu.OnlyBottomBar) { return; }
@@ -503,7 +503,7 @@ namespace ZenleMex
             if (CurrentMenu == ECurrentMenu.Main) { PanelBlockY = 6; }
             // The panel gets 40 pixels of padding on each side and 20 pixels above and below,
             // centered across the 1200-pixel width.
-            Rectangle PanelRectangle = new Rectangle((1200 - (PanelWidth + 2 * 40)) / 2, Globals.Block2PixelY(PanelBlockY) - 20, PanelWidth + 2 * 40, PanelBlockHeight * 40 + 2 * 20);
+            Rectangle PanelRectangle = new Rectangle((Constants.ScreenWidth - (PanelWidth + 2 * 40)) / 2, Globals.Block2PixelY(PanelBlockY) - 20, PanelWidth + 2 * 40, PanelBlockHeight * Constants.BlockSize + 2 * 20);
             MySpriteBatch.Draw(Textures.White, PanelRectangle, PanelColor); //Panel
 
             //Other
@@ -536,7 +536,7 @@ namespace ZenleMex
                 // the changing number, so the text does not shift when the value changes digit
                 // count.
                 if (CurrentMenu == ECurrentMenu.LevelSelector) { TempText += ":   "; }
-                TempStringVector = new Vector2((1200 - Convert.ToInt32(Textures.MenuSpriteFont.MeasureString(TempText).X)) / 2, Globals.Block2PixelY(TempY));
+                TempStringVector = new Vector2((Constants.ScreenWidth - Convert.ToInt32(Textures.MenuSpriteFont.MeasureString(TempText).X)) / 2, Globals.Block2PixelY(TempY));
                 if (CurrentMenu == ECurrentMenu.SavedGames || CurrentMenu == ECurrentMenu.Options) { TempStringVector.X = PanelRectangle.Left + 40; }
 
                 //In level selector menu, add value of world or stage               
@@ -568,7 +568,7 @@ namespace ZenleMex
                     if (MenuItemsIndex == 0 || MenuItemsIndex == 1)
                     {
                         Int32 TempWidthOfChar = Convert.ToInt32(Textures.MenuSpriteFont.MeasureString("I").X);
-                        for (TempNumber = 1; TempNumber <= 30; TempNumber++)
+                        for (TempNumber = 1; TempNumber <= Constants.TotalVolumeBars; TempNumber++)
                         {
                             if (MenuItemsIndex == 0) { TempColor = TempNumber > Globals.GameOptions.SoundVolumeBars ? TextColorDisabled : Color.LightGreen; } else { TempColor = TempNumber > Globals.GameOptions.MusicVolumeBars ? TextColorDisabled : Color.LightGreen; }
                             DrawStringWithShadow(MySpriteBatch, "I", new Vector2(TempLeftMax + (TempNumber - 1) * TempWidthOfChar, Globals.Block2PixelY(TempY)), TempColor); //Volumen bar
@@ -584,7 +584,7 @@ namespace ZenleMex
             //Draw title above main menu
             if (CurrentMenu == ECurrentMenu.Main)
             {
-                MySpriteBatch.Draw(Textures.Title, new Vector2((1200 - Textures.Title.Width) / 2, 15 + (PanelRectangle.Y - Textures.Title.Height) / 2), Color.White);
+                MySpriteBatch.Draw(Textures.Title, new Vector2((Constants.ScreenWidth - Textures.Title.Width) / 2, 15 + (PanelRectangle.Y - Textures.Title.Height) / 2), Color.White);
             }
 
             //Draw saved games header and buttons
@@ -630,7 +630,7 @@ namespace ZenleMex
 
                 // There are always ten rows. Rows past the number of high scores are passed null
                 // values and drawn empty.
-                for (int DescriptionCounter = 0; DescriptionCounter < 10; DescriptionCounter++)
+                for (int DescriptionCounter = 0; DescriptionCounter < Constants.MaxHighScoresCount; DescriptionCounter++)
                 {
                     TempY = Globals.Block2PixelY((PanelBlockY + 1) + DescriptionCounter);
                     // Numbers are right-aligned to the width of "10.", the widest label.
@@ -813,12 +813,12 @@ namespace ZenleMex
         //Level intro screen
         void DrawLevelIntroScreen(SpriteBatch MySpriteBatch)
         {
-            MySpriteBatch.Draw(Textures.Black, new Rectangle(0, 0, 1200, 600), Color.White);
+            MySpriteBatch.Draw(Textures.Black, new Rectangle(0, 0, Constants.ScreenWidth, 600), Color.White);
             Int32 TempXOffset = -40;
             Single TempControllerYOffset = 15.0f;
             Single TempControllerDescriptionYOffset = 35.0f;
             Color TempControllerDescriptionTextColor = new Color(255, 200, 0);
-            MySpriteBatch.Draw(Textures.Controller, new Vector2(TempXOffset + 1200 - 20 - Textures.Controller.Width, 560 - Textures.Controller.Height - TempControllerYOffset), Color.White); //Controller
+            MySpriteBatch.Draw(Textures.Controller, new Vector2(TempXOffset + Constants.ScreenWidth - 20 - Textures.Controller.Width, Constants.ScreenHeight - Textures.Controller.Height - TempControllerYOffset), Color.White); //Controller
             Vector2 TempStickLocation = new Vector2(TempXOffset + 756 - 40, 143 - TempControllerYOffset - TempControllerDescriptionYOffset);
             Vector2 TempButtonXLocation = new Vector2(TempXOffset + 957 - 40, 143 - TempControllerYOffset - TempControllerDescriptionYOffset);
             Vector2 TempButtonStartLocation = new Vector2(TempStickLocation.X + ((TempButtonXLocation.X - TempStickLocation.X) / 2) + 2, 187 - TempControllerYOffset - TempControllerDescriptionYOffset);
@@ -953,7 +953,7 @@ namespace ZenleMex
             SelectedIndex = 0;
             // Width is 40 pixels of spacing, plus the wider of the two volume labels, plus 30 bar
             // characters, matching the 30-bar limit.
-            PanelWidth = 40 + Convert.ToInt32(Math.Max(Textures.MenuSpriteFont.MeasureString(Texts.OptionsMenu_SoundVolume).X, Textures.MenuSpriteFont.MeasureString(Texts.OptionsMenu_MusicVolume).X)) + 30 * Convert.ToInt32(Textures.MenuSpriteFont.MeasureString("I").X);
+            PanelWidth = 40 + Convert.ToInt32(Math.Max(Textures.MenuSpriteFont.MeasureString(Texts.OptionsMenu_SoundVolume).X, Textures.MenuSpriteFont.MeasureString(Texts.OptionsMenu_MusicVolume).X)) + Constants.TotalVolumeBars * Convert.ToInt32(Textures.MenuSpriteFont.MeasureString("I").X);
         }
         public void LoadLevelSelectorMenu()
         {
@@ -1224,7 +1224,7 @@ namespace ZenleMex
             // Stage is reset only for normal worlds. The demo level is world 0 and keeps its
             // stage.
             if (Globals.GameData.World != 0) { Globals.GameData.Stage = 1; }
-            Globals.GameData.Lives = 3;
+            Globals.GameData.Lives = Constants.StartingLives;
             // The save runs while Globals.GameData still points at the reset original, so the
             // saved slot holds the reset values, not the values at death.
             Globals.RunInTheBackground(Globals.SaveSavedGames);
@@ -1307,7 +1307,7 @@ namespace ZenleMex
             Globals.SaveSavedGames();
             // The fade is forced to a set level and state before exit, so the screen stays dark
             // while the game closes.
-            FadeToBlack.FadeToBlackLevel = 30;
+            FadeToBlack.FadeToBlackLevel = Constants.FadeToBlackFramesLength;
             FadeToBlack.FadeToBlackStatus = EFadeToBlackStatus.FadeIn;
             Globals.GameInstance.Exit();            
         }

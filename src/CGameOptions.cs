@@ -23,7 +23,7 @@ namespace ZenleMex
       {
          get
          {
-            return 0.5f * ((float) SoundVolumeBars / Constants.TotalVolumeBars);
+            return Constants.SoundEffectBaseVolume * ((float) SoundVolumeBars / Constants.TotalVolumeBars);
          }
       }
 
@@ -34,7 +34,7 @@ namespace ZenleMex
       {
          get
          {
-            return 0.35f * MusicVolumeBars / Constants.TotalVolumeBars;
+            return Constants.MediaPlayerBaseVolume * MusicVolumeBars / Constants.TotalVolumeBars;
          }
       }
    }

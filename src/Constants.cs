@@ -142,10 +142,6 @@ namespace ZenleMex
       public const int TotalVolumeBars = 30;
       public const float BackgroundSoundsVolumeFactor = 0.5f;
 
-      /// <summary>
-      /// These match the 0.5 and 0.35 factors written inline in CGameOptions, so change both places
-      /// together.
-      /// </summary>
       public const float SoundEffectBaseVolume = 0.5f;
       public const float MediaPlayerBaseVolume = 0.35f;
 

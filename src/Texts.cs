@@ -117,7 +117,7 @@ namespace ZenleMex
         public static void LoadEnglish()
         {
             // Gives "Version 1.2".
-            Version = String.Format("Version {0}.{1}", 1, 2);
+            Version = String.Format("Version {0}.{1}", Constants.GameVersionMajor, Constants.GameVersionMinor);
 
             MainMenu_FullGame = "Full Game";
             MainMenu_DemoLevel = "Trial Level";
