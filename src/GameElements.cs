@@ -344,12 +344,12 @@ namespace ZenleMex
             // solid. It can therefore act as a path and a one-way floor at once.
             new CGameBlock(EBlockCode.MobilePlatformPathOnlyTop, "*MobilePlatformPathOnlyTop", ESolid.OnlyTop, false, true, false, 1);
 
-            // Ladders pass the extra float 0.62, the same for every ladder variant. The OnlyTop
+            // Ladders pass the ladder depth, the same for every ladder variant. The OnlyTop
             // versions differ only in solidity.
-            new CGameBlock(EBlockCode.LadderLeft, "*LadderLeft", ESolid.No, false, false, false, 1, 0.62f);
-            new CGameBlock(EBlockCode.LadderRight, "*LadderRight", ESolid.No, false, false, false, 1, 0.62f);
-            new CGameBlock(EBlockCode.LadderLeftOnlyTop, "*LadderLeftOnlyTop", ESolid.OnlyTop, false, false, false, 1, 0.62f);
-            new CGameBlock(EBlockCode.LadderRightOnlyTop, "*LadderRightOnlyTop", ESolid.OnlyTop, false, false, false, 1, 0.62f);
+            new CGameBlock(EBlockCode.LadderLeft, "*LadderLeft", ESolid.No, false, false, false, 1, Constants.DEPTHLADDERS);
+            new CGameBlock(EBlockCode.LadderRight, "*LadderRight", ESolid.No, false, false, false, 1, Constants.DEPTHLADDERS);
+            new CGameBlock(EBlockCode.LadderLeftOnlyTop, "*LadderLeftOnlyTop", ESolid.OnlyTop, false, false, false, 1, Constants.DEPTHLADDERS);
+            new CGameBlock(EBlockCode.LadderRightOnlyTop, "*LadderRightOnlyTop", ESolid.OnlyTop, false, false, false, 1, Constants.DEPTHLADDERS);
 
             new CGameBlock(EBlockCode.Ice, "BlockIce", ESolid.Yes, false, false, false, 1);
             // FallingBlockFloor and FallingBlockCeiling share both image and settings. They are
@@ -362,11 +362,11 @@ namespace ZenleMex
             // the only difference.
             new CGameBlock(EBlockCode.Saw, "BlockMetal", ESolid.Yes, false, false, false, 1);
             new CGameBlock(EBlockCode.CircularSpikesBall, "BlockMetal", ESolid.Yes, false, false, false, 1);
-            // Liquids use layer 0 with the float 0.2, unlike the solid blocks around them.
-            new CGameBlock(EBlockCode.Water, "Water", ESolid.No, false, false, false, 0, 0.2f);
-            new CGameBlock(EBlockCode.WaterAnimation, "WaterAnimation", ESolid.No, false, false, false, 0, 0.2f);
-            new CGameBlock(EBlockCode.Lava, "Lava", ESolid.No, false, false, false, 0, 0.2f);
-            new CGameBlock(EBlockCode.LavaAnimation, "LavaAnimation", ESolid.No, false, false, false, 0, 0.2f);
+            // Liquids use layer 0 with the water and lava depth, unlike the solid blocks around them.
+            new CGameBlock(EBlockCode.Water, "Water", ESolid.No, false, false, false, 0, Constants.DEPTHWATERANDLAVA);
+            new CGameBlock(EBlockCode.WaterAnimation, "WaterAnimation", ESolid.No, false, false, false, 0, Constants.DEPTHWATERANDLAVA);
+            new CGameBlock(EBlockCode.Lava, "Lava", ESolid.No, false, false, false, 0, Constants.DEPTHWATERANDLAVA);
+            new CGameBlock(EBlockCode.LavaAnimation, "LavaAnimation", ESolid.No, false, false, false, 0, Constants.DEPTHWATERANDLAVA);
 
             // The fast and slow belt sets reuse the same three images. Speed is decided by code
             // elsewhere, not by anything passed here.
@@ -436,27 +436,27 @@ namespace ZenleMex
             new CGameBlock(EBlockCode.MobilePlatformPath15, "MobilePlatformPath15", ESolid.No, false, true, false, 1);
 
             // Nature - grass
-            new CGameBlock(EBlockCode.Grass1, "Grass1", ESolid.No, false, false, false, 0, 0.29f);
-            new CGameBlock(EBlockCode.Grass2, "Grass2", ESolid.No, false, false, false, 0, 0.29f);
-            new CGameBlock(EBlockCode.Grass1Right, "Grass1Right", ESolid.No, false, false, false, 0, 0.29f);
-            new CGameBlock(EBlockCode.Grass2Right, "Grass2Right", ESolid.No, false, false, false, 0, 0.29f);
-            new CGameBlock(EBlockCode.Grass1Left, "Grass1Left", ESolid.No, false, false, false, 0, 0.29f);
-            new CGameBlock(EBlockCode.Grass2Left, "Grass2Left", ESolid.No, false, false, false, 0, 0.29f);
+            new CGameBlock(EBlockCode.Grass1, "Grass1", ESolid.No, false, false, false, 0, Constants.DEPTHGRASS);
+            new CGameBlock(EBlockCode.Grass2, "Grass2", ESolid.No, false, false, false, 0, Constants.DEPTHGRASS);
+            new CGameBlock(EBlockCode.Grass1Right, "Grass1Right", ESolid.No, false, false, false, 0, Constants.DEPTHGRASS);
+            new CGameBlock(EBlockCode.Grass2Right, "Grass2Right", ESolid.No, false, false, false, 0, Constants.DEPTHGRASS);
+            new CGameBlock(EBlockCode.Grass1Left, "Grass1Left", ESolid.No, false, false, false, 0, Constants.DEPTHGRASS);
+            new CGameBlock(EBlockCode.Grass2Left, "Grass2Left", ESolid.No, false, false, false, 0, Constants.DEPTHGRASS);
 
-            new CGameBlock(EBlockCode.SlopeGrassLeftA1, "SlopeGrassLeftA1", ESolid.No, false, false, false, 0, 0.29f);
-            new CGameBlock(EBlockCode.SlopeGrassLeftA2, "SlopeGrassLeftA2", ESolid.No, false, false, false, 0, 0.29f);
+            new CGameBlock(EBlockCode.SlopeGrassLeftA1, "SlopeGrassLeftA1", ESolid.No, false, false, false, 0, Constants.DEPTHGRASS);
+            new CGameBlock(EBlockCode.SlopeGrassLeftA2, "SlopeGrassLeftA2", ESolid.No, false, false, false, 0, Constants.DEPTHGRASS);
 
-            new CGameBlock(EBlockCode.SlopeGrassLeftB1, "SlopeGrassLeftB1", ESolid.No, false, false, false, 0, 0.29f);
-            new CGameBlock(EBlockCode.SlopeGrassLeftB2, "SlopeGrassLeftB2", ESolid.No, false, false, false, 0, 0.29f);
+            new CGameBlock(EBlockCode.SlopeGrassLeftB1, "SlopeGrassLeftB1", ESolid.No, false, false, false, 0, Constants.DEPTHGRASS);
+            new CGameBlock(EBlockCode.SlopeGrassLeftB2, "SlopeGrassLeftB2", ESolid.No, false, false, false, 0, Constants.DEPTHGRASS);
 
             // The Right A codes load the "RightB" images and the Right B codes load the "RightA"
             // images. Swapping either pair of lines changes what is drawn for levels that are
             // already saved.
-            new CGameBlock(EBlockCode.SlopeGrassRightA1, "SlopeGrassRightB1", ESolid.No, false, false, false, 0, 0.29f);
-            new CGameBlock(EBlockCode.SlopeGrassRightA2, "SlopeGrassRightB2", ESolid.No, false, false, false, 0, 0.29f);
+            new CGameBlock(EBlockCode.SlopeGrassRightA1, "SlopeGrassRightB1", ESolid.No, false, false, false, 0, Constants.DEPTHGRASS);
+            new CGameBlock(EBlockCode.SlopeGrassRightA2, "SlopeGrassRightB2", ESolid.No, false, false, false, 0, Constants.DEPTHGRASS);
 
-            new CGameBlock(EBlockCode.SlopeGrassRightB1, "SlopeGrassRightA1", ESolid.No, false, false, false, 0, 0.29f);
-            new CGameBlock(EBlockCode.SlopeGrassRightB2, "SlopeGrassRightA2", ESolid.No, false, false, false, 0, 0.29f);
+            new CGameBlock(EBlockCode.SlopeGrassRightB1, "SlopeGrassRightA1", ESolid.No, false, false, false, 0, Constants.DEPTHGRASS);
+            new CGameBlock(EBlockCode.SlopeGrassRightB2, "SlopeGrassRightA2", ESolid.No, false, false, false, 0, Constants.DEPTHGRASS);
 
             // Nature - stones
             new CGameBlock(EBlockCode.Stones, "Stones", ESolid.Yes, false, false, false, 1);
@@ -511,7 +511,7 @@ namespace ZenleMex
             new CGameBlock(EBlockCode.StonesGreyBackgroundWithBlocks4, "StonesGreyBackgroundWithBlocks4", ESolid.No, false, false, false, 2);
 
             // Meccano
-            new CGameBlock(EBlockCode.MeccanoFrontScrewExt, "MeccanoScrew", ESolid.No, false, false, false, 0, 0.59f);
+            new CGameBlock(EBlockCode.MeccanoFrontScrewExt, "MeccanoScrew", ESolid.No, false, false, false, 0, Constants.DEPTHMECCANODECORATIONC);
 
             // Meccano front - 13
             new CGameBlock(EBlockCode.MeccanoFront5, "Meccano5", ESolid.Yes, false, false, false, 1);
@@ -544,16 +544,16 @@ namespace ZenleMex
             new CGameBlock(EBlockCode.MeccanoBack13, "MeccanoBack13", ESolid.No, false, false, false, 2);
 
             // Bridges
-            new CGameBlock(EBlockCode.BridgeRails2x2Rails, "BridgeHandrail", ESolid.No, false, false, false, 0, 0.22f);
-            new CGameBlock(EBlockCode.BridgeRails2x2Blocks, "BridgeBeam", ESolid.Yes, false, false, false, 1, 0.22f);
+            new CGameBlock(EBlockCode.BridgeRails2x2Rails, "BridgeHandrail", ESolid.No, false, false, false, 0, Constants.DEPTHBRIDGEBLOCKS);
+            new CGameBlock(EBlockCode.BridgeRails2x2Blocks, "BridgeBeam", ESolid.Yes, false, false, false, 1, Constants.DEPTHBRIDGEBLOCKS);
 
             new CGameBlock(EBlockCode.BridgeRails2x2SlopeLeft2, "BridgeSlopeLeft2", ESolid.SlopeLeft2, false, false, false, 1); // Normal Slope2
             new CGameBlock(EBlockCode.BridgeRails2x2SlopeLeft1, "BridgeSlopeLeft1", ESolid.SlopeLeft1, false, false, false, 1); // Normal Slope1
             new CGameBlock(EBlockCode.BridgeRails2x2SlopeRight1, "BridgeSlopeRight1", ESolid.SlopeRight1, false, false, false, 1); // Normal Slope1
             new CGameBlock(EBlockCode.BridgeRails2x2SlopeRight2, "BridgeSlopeRight2", ESolid.SlopeRight2, false, false, false, 1); // Normal Slope2
 
-            new CGameBlock(EBlockCode.RainbowBridgeRails, "RainbowBridgeHandrail", ESolid.No, false, false, false, 0, 0.22f);
-            new CGameBlock(EBlockCode.RainbowBridgeBlock, "RainbowBridgeBlock", ESolid.Yes, false, false, false, 1, 0.22f);
+            new CGameBlock(EBlockCode.RainbowBridgeRails, "RainbowBridgeHandrail", ESolid.No, false, false, false, 0, Constants.DEPTHBRIDGEBLOCKS);
+            new CGameBlock(EBlockCode.RainbowBridgeBlock, "RainbowBridgeBlock", ESolid.Yes, false, false, false, 1, Constants.DEPTHBRIDGEBLOCKS);
 
             // Sprites     
             // Dangerous items            
@@ -562,7 +562,7 @@ namespace ZenleMex
             new CGameSprite(ESpriteCode.CannonBall, "CannonBall", 26, 26, 2, 2);
 
             // Robot items
-            new CGameSprite(ESpriteCode.BrokenBlockPiece, null, 20, 20, 0, 0, false, 0.1f); // Estable, muy transparente pero no pasa todo el tiempo sino sólo después de romperse un bloque
+            new CGameSprite(ESpriteCode.BrokenBlockPiece, null, 20, 20, 0, 0, false, Constants.DEPTHGAMETOPMOST); // Estable, muy transparente pero no pasa todo el tiempo sino sólo después de romperse un bloque
             new CGameSprite(ESpriteCode.QuestionBlockAnimation, "QuestionBlock", 40, 40, 0, 0, false, 0.6f); // Estacionario, se considera que está al frente
             new CGameSprite(ESpriteCode.LavaDrop, "LavaDrop", 14, 18, 4, 4);
             // These falling sprites reuse the "*BlockDark" block image, so they look like the
@@ -629,67 +629,66 @@ namespace ZenleMex
             new CGameSprite(ESpriteCode.WarningSign, "WarningSign", 80, 200, 0, 0, true, 0.75f); // Cartel de peligro estático
 
             // Illumination sprites
-            new CGameSprite(ESpriteCode.Light1, "Light1", 360, 415, 0, 0, true, 0.08f); // Luz cálida, en badckground, sin sombra
-            new CGameSprite(ESpriteCode.Light1B, "Light1B", 280, 345, 0, 0, true, 0.08f); // Luz cálida mid, en badckground, sin sombra
-            new CGameSprite(ESpriteCode.Light2, "Light2", 600, 600, 0, 0, true, 0.08f); // Luz fría, en badckground, sin sombra
-            new CGameSprite(ESpriteCode.LightWeak, "LightWeak", 600, 600, 0, 0, true, 0.08f); // Luz blanca solemne, en background, sin sombra
+            new CGameSprite(ESpriteCode.Light1, "Light1", 360, 415, 0, 0, true, Constants.DEPTHLIGTHS); // Luz cálida, en badckground, sin sombra
+            new CGameSprite(ESpriteCode.Light1B, "Light1B", 280, 345, 0, 0, true, Constants.DEPTHLIGTHS); // Luz cálida mid, en badckground, sin sombra
+            new CGameSprite(ESpriteCode.Light2, "Light2", 600, 600, 0, 0, true, Constants.DEPTHLIGTHS); // Luz fría, en badckground, sin sombra
+            new CGameSprite(ESpriteCode.LightWeak, "LightWeak", 600, 600, 0, 0, true, Constants.DEPTHLIGTHS); // Luz blanca solemne, en background, sin sombra
 
-            new CGameSprite(ESpriteCode.BalancedLampLightRight, "BalancedLampLightRight", 480, 480, 0, 0, true, 0.08f);
-            new CGameSprite(ESpriteCode.BalancedLampLightLeft, "BalancedLampLightLeft", 480, 480, 0, 0, true, 0.08f);
+            new CGameSprite(ESpriteCode.BalancedLampLightRight, "BalancedLampLightRight", 480, 480, 0, 0, true, Constants.DEPTHLIGTHS);
+            new CGameSprite(ESpriteCode.BalancedLampLightLeft, "BalancedLampLightLeft", 480, 480, 0, 0, true, Constants.DEPTHLIGTHS);
 
-            new CGameSprite(ESpriteCode.FluorescentLampLight, "FluorescentLampLight", 756, 600, 0, 0, true, 0.08f); // Luz fluorescente
-            new CGameSprite(ESpriteCode.SpotlightLight, "SpotlightLight", 280, 840, 0, 0, true, 0.08f);
-            new CGameSprite(ESpriteCode.LeverLight, "LeverLight", 280, 280, 0, 0, true, 0.08f);
-            new CGameSprite(ESpriteCode.SubmarineLight, "SubmarineLight", 156, 40, 2, 0, true, 0.08f);
+            new CGameSprite(ESpriteCode.FluorescentLampLight, "FluorescentLampLight", 756, 600, 0, 0, true, Constants.DEPTHLIGTHS); // Luz fluorescente
+            new CGameSprite(ESpriteCode.SpotlightLight, "SpotlightLight", 280, 840, 0, 0, true, Constants.DEPTHLIGTHS);
+            new CGameSprite(ESpriteCode.LeverLight, "LeverLight", 280, 280, 0, 0, true, Constants.DEPTHLIGTHS);
+            new CGameSprite(ESpriteCode.SubmarineLight, "SubmarineLight", 156, 40, 2, 0, true, Constants.DEPTHLIGTHS);
 
             // Organic column lights
-            new CGameSprite(ESpriteCode.StreetLight, "StreetLight1", 40, 280, 0, 0, true, 0.75f);
-            new CGameSprite(ESpriteCode.StreetLightLeft, "StreetLightLeft", 80, 160, 0, 0, true, 0.75f);
-            new CGameSprite(ESpriteCode.StreetLightRight, "StreetLightRight", 80, 160, 0, 0, true, 0.75f);
-            new CGameSprite(ESpriteCode.StreetLightModern1, "StreetLightModern1", 40, 440, 0, 0, true, 0.75f);
-            new CGameSprite(ESpriteCode.StreetLightModern1B, "StreetLightModern1B", 40, 320, 0, 0, true, 0.75f);
-            new CGameSprite(ESpriteCode.StreetLightModern1C, "StreetLightModern1C", 40, 440, 0, 0, true, 0.75f);
-            new CGameSprite(ESpriteCode.StreetLightModern1Left, "StreetLightModern1Left", 160, 440, 0, 0, true, 0.75f);
-            new CGameSprite(ESpriteCode.StreetLightModern1BLeft, "StreetLightModern1BLeft", 160, 320, 0, 0, true, 0.75f);
-            new CGameSprite(ESpriteCode.StreetLightModern1Right, "StreetLightModern1Right", 160, 440, 0, 0, true, 0.75f);
-            new CGameSprite(ESpriteCode.StreetLightModern1BRight, "StreetLightModern1BRight", 160, 320, 0, 0, true, 0.75f);
-            new CGameSprite(ESpriteCode.StreetLightModern2, "StreetLightModern2", 280, 440, 0, 0, true, 0.75f);
-            new CGameSprite(ESpriteCode.BalancedLampStandRight, "BalancedLampStandRight", 80, 120, 0, 0, true, 0.57f);
-            new CGameSprite(ESpriteCode.BalancedLampStandLeft, "BalancedLampStandLeft", 80, 120, 0, 0, true, 0.57f);
-            new CGameSprite(ESpriteCode.BalancedLampRight, "BalancedLampRight", 160, 200, 0, 0, true, 0.57f);
-            new CGameSprite(ESpriteCode.BalancedLampLeft, "BalancedLampLeft", 160, 200, 0, 0, true, 0.57f);
-            new CGameSprite(ESpriteCode.FluorescentLamp, "FluorescentLamp", 200, 22, 0, 0, true, 0.75f);
-            new CGameSprite(ESpriteCode.SpotlightBottom, "SpotlightBottom", 40, 80, 0, 0, true, 0.75f);
-            new CGameSprite(ESpriteCode.SpotlightTop, "SpotlightTop", 40, 80, 0, 0, true, 0.75f);
-            new CGameSprite(ESpriteCode.SpotlightLeft, "SpotlightLeft", 80, 40, 0, 0, true, 0.75f);
-            new CGameSprite(ESpriteCode.SpotlightRight, "SpotlightRight", 80, 40, 0, 0, true, 0.75f);
-            // The comment's "0.76" sits just behind the 0.75 lamps, so those lamps draw in front
-            // of it.
-            new CGameSprite(ESpriteCode.SpotlightMobilePart, "SpotlightMobilePart", 120, 120, 0, 0, true, 0.76f); // Lo indicamos en 0.76 para que esté enmedio de todos los anteriores, y puedan verse a través del agujero
+            new CGameSprite(ESpriteCode.StreetLight, "StreetLight1", 40, 280, 0, 0, true, Constants.DEPTHSTREETLIGHTS);
+            new CGameSprite(ESpriteCode.StreetLightLeft, "StreetLightLeft", 80, 160, 0, 0, true, Constants.DEPTHSTREETLIGHTS);
+            new CGameSprite(ESpriteCode.StreetLightRight, "StreetLightRight", 80, 160, 0, 0, true, Constants.DEPTHSTREETLIGHTS);
+            new CGameSprite(ESpriteCode.StreetLightModern1, "StreetLightModern1", 40, 440, 0, 0, true, Constants.DEPTHSTREETLIGHTS);
+            new CGameSprite(ESpriteCode.StreetLightModern1B, "StreetLightModern1B", 40, 320, 0, 0, true, Constants.DEPTHSTREETLIGHTS);
+            new CGameSprite(ESpriteCode.StreetLightModern1C, "StreetLightModern1C", 40, 440, 0, 0, true, Constants.DEPTHSTREETLIGHTS);
+            new CGameSprite(ESpriteCode.StreetLightModern1Left, "StreetLightModern1Left", 160, 440, 0, 0, true, Constants.DEPTHSTREETLIGHTS);
+            new CGameSprite(ESpriteCode.StreetLightModern1BLeft, "StreetLightModern1BLeft", 160, 320, 0, 0, true, Constants.DEPTHSTREETLIGHTS);
+            new CGameSprite(ESpriteCode.StreetLightModern1Right, "StreetLightModern1Right", 160, 440, 0, 0, true, Constants.DEPTHSTREETLIGHTS);
+            new CGameSprite(ESpriteCode.StreetLightModern1BRight, "StreetLightModern1BRight", 160, 320, 0, 0, true, Constants.DEPTHSTREETLIGHTS);
+            new CGameSprite(ESpriteCode.StreetLightModern2, "StreetLightModern2", 280, 440, 0, 0, true, Constants.DEPTHSTREETLIGHTS);
+            new CGameSprite(ESpriteCode.BalancedLampStandRight, "BalancedLampStandRight", 80, 120, 0, 0, true, Constants.DEPTHBALANCEDLAMP);
+            new CGameSprite(ESpriteCode.BalancedLampStandLeft, "BalancedLampStandLeft", 80, 120, 0, 0, true, Constants.DEPTHBALANCEDLAMP);
+            new CGameSprite(ESpriteCode.BalancedLampRight, "BalancedLampRight", 160, 200, 0, 0, true, Constants.DEPTHBALANCEDLAMP);
+            new CGameSprite(ESpriteCode.BalancedLampLeft, "BalancedLampLeft", 160, 200, 0, 0, true, Constants.DEPTHBALANCEDLAMP);
+            new CGameSprite(ESpriteCode.FluorescentLamp, "FluorescentLamp", 200, 22, 0, 0, true, Constants.DEPTHSTREETLIGHTS);
+            new CGameSprite(ESpriteCode.SpotlightBottom, "SpotlightBottom", 40, 80, 0, 0, true, Constants.DEPTHSTREETLIGHTS);
+            new CGameSprite(ESpriteCode.SpotlightTop, "SpotlightTop", 40, 80, 0, 0, true, Constants.DEPTHSTREETLIGHTS);
+            new CGameSprite(ESpriteCode.SpotlightLeft, "SpotlightLeft", 80, 40, 0, 0, true, Constants.DEPTHSTREETLIGHTS);
+            new CGameSprite(ESpriteCode.SpotlightRight, "SpotlightRight", 80, 40, 0, 0, true, Constants.DEPTHSTREETLIGHTS);
+            // This depth sits just behind the 0.75 lamps, so those lamps draw in front of it.
+            new CGameSprite(ESpriteCode.SpotlightMobilePart, "SpotlightMobilePart", 120, 120, 0, 0, true, Constants.DEPTHSTREETLIGHTS2); // Lo indicamos en 0.76 para que esté enmedio de todos los anteriores, y puedan verse a través del agujero
 
             // Organic  stage backgrounds
-            new CGameSprite(ESpriteCode.PalmTree, "PalmTree", 230, 360, 0, 0, true, 0.97f);
-            new CGameSprite(ESpriteCode.Cactus, "Cactus", 100, 167, 0, 0, true, 0.97f);
+            new CGameSprite(ESpriteCode.PalmTree, "PalmTree", 230, 360, 0, 0, true, Constants.DEPTHPLANTS);
+            new CGameSprite(ESpriteCode.Cactus, "Cactus", 100, 167, 0, 0, true, Constants.DEPTHPLANTS);
 
             // Nature decoration
-            new CGameSprite(ESpriteCode.ShrubFull, "ShrubFull", 120, 80, 0, 0, true, 0.97f); // Indicamos cuanto más bajo mejor, si está muy cerca de 1.00 se verá tapado por otros sprites de columnas, al menos en el primer nivel, a 0.97 parece ok
+            new CGameSprite(ESpriteCode.ShrubFull, "ShrubFull", 120, 80, 0, 0, true, Constants.DEPTHPLANTS); // Indicamos cuanto más bajo mejor, si está muy cerca de 1.00 se verá tapado por otros sprites de columnas, al menos en el primer nivel, a 0.97 parece ok
 
-            new CGameSprite(ESpriteCode.Shrub1, "Shrub1", 40, 80, 0, 0, true, 0.97f);
-            new CGameSprite(ESpriteCode.Shrub2, "Shrub2", 40, 80, 0, 0, true, 0.97f);
-            new CGameSprite(ESpriteCode.Shrub3, "Shrub3", 40, 80, 0, 0, true, 0.97f);
+            new CGameSprite(ESpriteCode.Shrub1, "Shrub1", 40, 80, 0, 0, true, Constants.DEPTHPLANTS);
+            new CGameSprite(ESpriteCode.Shrub2, "Shrub2", 40, 80, 0, 0, true, Constants.DEPTHPLANTS);
+            new CGameSprite(ESpriteCode.Shrub3, "Shrub3", 40, 80, 0, 0, true, Constants.DEPTHPLANTS);
 
             // The first variant of each turbine or fan is at 0.99 and the second at 0.98. The
             // second is left out of the editor, so only the first can be placed by hand.
-            new CGameSprite(ESpriteCode.WindTurbine1, "WindTurbine1", 40, 360, 0, 0, true, 0.99f);
-            new CGameSprite(ESpriteCode.WindTurbine2, "WindTurbine2", 280, 280, 0, 0, true, 0.98f);
+            new CGameSprite(ESpriteCode.WindTurbine1, "WindTurbine1", 40, 360, 0, 0, true, Constants.DEPTHWINDTURBINE1ANDFAN1);
+            new CGameSprite(ESpriteCode.WindTurbine2, "WindTurbine2", 280, 280, 0, 0, true, Constants.DEPTHWINDTURBINE2ANDFAN2);
 
-            new CGameSprite(ESpriteCode.Fan1, "Fan1", 120, 120, 0, 0, true, 0.99f);
-            new CGameSprite(ESpriteCode.Fan2, "Fan2", 120, 120, 0, 0, true, 0.98f);
+            new CGameSprite(ESpriteCode.Fan1, "Fan1", 120, 120, 0, 0, true, Constants.DEPTHWINDTURBINE1ANDFAN1);
+            new CGameSprite(ESpriteCode.Fan2, "Fan2", 120, 120, 0, 0, true, Constants.DEPTHWINDTURBINE2ANDFAN2);
 
-            new CGameSprite(ESpriteCode.ClassicColumn6, "ClassicColumn6", 48, 240, 0, 0, true, 0.80f);
-            new CGameSprite(ESpriteCode.ClassicColumn8, "ClassicColumn8", 64, 320, 0, 0, true, 0.80f);
-            new CGameSprite(ESpriteCode.ClassicColumn10, "ClassicColumn10", 80, 400, 0, 0, true, 0.80f);
-            new CGameSprite(ESpriteCode.ClassicColumn12, "ClassicColumn12", 96, 480, 0, 0, true, 0.80f);
+            new CGameSprite(ESpriteCode.ClassicColumn6, "ClassicColumn6", 48, 240, 0, 0, true, Constants.DEPTHCOLUMNS);
+            new CGameSprite(ESpriteCode.ClassicColumn8, "ClassicColumn8", 64, 320, 0, 0, true, Constants.DEPTHCOLUMNS);
+            new CGameSprite(ESpriteCode.ClassicColumn10, "ClassicColumn10", 80, 400, 0, 0, true, Constants.DEPTHCOLUMNS);
+            new CGameSprite(ESpriteCode.ClassicColumn12, "ClassicColumn12", 96, 480, 0, 0, true, Constants.DEPTHCOLUMNS);
 
             // Blocks 
             new CGameSprite(ESpriteCode.BlockMedium1, "*BlockMedium1", 40, 40, 0, 0, true, 0.60f);
@@ -735,52 +734,52 @@ namespace ZenleMex
             new CGameSprite(ESpriteCode.BlockMediumExtra4, "*BlockMediumExtra4", 40, 40, 0, 0, true, 0.60f);
 
             // Front Mechano
-            new CGameSprite(ESpriteCode.MeccanoFront1, "MeccanoS1", 80, 80, 0, 0, true, 0.28f);
-            new CGameSprite(ESpriteCode.MeccanoFront2, "MeccanoS2", 80, 80, 0, 0, true, 0.28f);
-            new CGameSprite(ESpriteCode.MeccanoFront3, "MeccanoS3", 80, 80, 0, 0, true, 0.28f);
-            new CGameSprite(ESpriteCode.MeccanoFront4, "MeccanoS4", 80, 80, 0, 0, true, 0.28f);
-            new CGameSprite(ESpriteCode.MeccanoFront5, "MeccanoS5", 200, 160, 0, 0, true, 0.59f);
-            new CGameSprite(ESpriteCode.MeccanoFront6, "MeccanoS6", 200, 160, 0, 0, true, 0.58f);
-            new CGameSprite(ESpriteCode.MeccanoFront7, "MeccanoS7", 160, 200, 0, 0, true, 0.59f);
-            new CGameSprite(ESpriteCode.MeccanoFront8, "MeccanoS8", 160, 200, 0, 0, true, 0.58f);
-            new CGameSprite(ESpriteCode.MeccanoFrontScrew, "MeccanoScrew", 40, 40, 0, 0, true, 0.59f);
+            new CGameSprite(ESpriteCode.MeccanoFront1, "MeccanoS1", 80, 80, 0, 0, true, Constants.DEPTHMECCANODECORATIONA);
+            new CGameSprite(ESpriteCode.MeccanoFront2, "MeccanoS2", 80, 80, 0, 0, true, Constants.DEPTHMECCANODECORATIONA);
+            new CGameSprite(ESpriteCode.MeccanoFront3, "MeccanoS3", 80, 80, 0, 0, true, Constants.DEPTHMECCANODECORATIONA);
+            new CGameSprite(ESpriteCode.MeccanoFront4, "MeccanoS4", 80, 80, 0, 0, true, Constants.DEPTHMECCANODECORATIONA);
+            new CGameSprite(ESpriteCode.MeccanoFront5, "MeccanoS5", 200, 160, 0, 0, true, Constants.DEPTHMECCANODECORATIONC);
+            new CGameSprite(ESpriteCode.MeccanoFront6, "MeccanoS6", 200, 160, 0, 0, true, Constants.DEPTHMECCANODECORATIONB);
+            new CGameSprite(ESpriteCode.MeccanoFront7, "MeccanoS7", 160, 200, 0, 0, true, Constants.DEPTHMECCANODECORATIONC);
+            new CGameSprite(ESpriteCode.MeccanoFront8, "MeccanoS8", 160, 200, 0, 0, true, Constants.DEPTHMECCANODECORATIONB);
+            new CGameSprite(ESpriteCode.MeccanoFrontScrew, "MeccanoScrew", 40, 40, 0, 0, true, Constants.DEPTHMECCANODECORATIONC);
 
             // Back Mechano
-            new CGameSprite(ESpriteCode.MeccanoBack1, "MeccanoBackS1", 80, 80, 0, 0, true, 0.87f);
-            new CGameSprite(ESpriteCode.MeccanoBack2, "MeccanoBackS2", 80, 80, 0, 0, true, 0.87f);
-            new CGameSprite(ESpriteCode.MeccanoBack3, "MeccanoBackS3", 80, 80, 0, 0, true, 0.87f);
-            new CGameSprite(ESpriteCode.MeccanoBack4, "MeccanoBackS4", 80, 80, 0, 0, true, 0.87f);
-            new CGameSprite(ESpriteCode.MeccanoBack5, "MeccanoBackS5", 200, 160, 0, 0, true, 0.89f);
-            new CGameSprite(ESpriteCode.MeccanoBack6, "MeccanoBackS6", 200, 160, 0, 0, true, 0.88f);
-            new CGameSprite(ESpriteCode.MeccanoBack7, "MeccanoBackS7", 160, 200, 0, 0, true, 0.89f);
-            new CGameSprite(ESpriteCode.MeccanoBack8, "MeccanoBackS8", 160, 200, 0, 0, true, 0.88f);
-            new CGameSprite(ESpriteCode.MeccanoBackScrew, "MeccanoBackScrew", 40, 40, 0, 0, true, 0.89f);
+            new CGameSprite(ESpriteCode.MeccanoBack1, "MeccanoBackS1", 80, 80, 0, 0, true, Constants.DEPTHMECCANODECORATIONBACKA);
+            new CGameSprite(ESpriteCode.MeccanoBack2, "MeccanoBackS2", 80, 80, 0, 0, true, Constants.DEPTHMECCANODECORATIONBACKA);
+            new CGameSprite(ESpriteCode.MeccanoBack3, "MeccanoBackS3", 80, 80, 0, 0, true, Constants.DEPTHMECCANODECORATIONBACKA);
+            new CGameSprite(ESpriteCode.MeccanoBack4, "MeccanoBackS4", 80, 80, 0, 0, true, Constants.DEPTHMECCANODECORATIONBACKA);
+            new CGameSprite(ESpriteCode.MeccanoBack5, "MeccanoBackS5", 200, 160, 0, 0, true, Constants.DEPTHMECCANODECORATIONBACKC);
+            new CGameSprite(ESpriteCode.MeccanoBack6, "MeccanoBackS6", 200, 160, 0, 0, true, Constants.DEPTHMECCANODECORATIONBACKB);
+            new CGameSprite(ESpriteCode.MeccanoBack7, "MeccanoBackS7", 160, 200, 0, 0, true, Constants.DEPTHMECCANODECORATIONBACKC);
+            new CGameSprite(ESpriteCode.MeccanoBack8, "MeccanoBackS8", 160, 200, 0, 0, true, Constants.DEPTHMECCANODECORATIONBACKB);
+            new CGameSprite(ESpriteCode.MeccanoBackScrew, "MeccanoBackScrew", 40, 40, 0, 0, true, Constants.DEPTHMECCANODECORATIONBACKC);
 
-            new CGameSprite(ESpriteCode.Gear, "Gear", 120, 120, 0, 0, true, 0.25f);
+            new CGameSprite(ESpriteCode.Gear, "Gear", 120, 120, 0, 0, true, Constants.DEPTHGEARS);
             // Each Inverse gear reuses its base image, and only the base gear appears in the
             // editor.
-            new CGameSprite(ESpriteCode.GearInverse, "Gear", 120, 120, 0, 0, true, 0.25f);
-            new CGameSprite(ESpriteCode.GearDark, "GearDark", 120, 120, 0, 0, true, 0.65f);
-            new CGameSprite(ESpriteCode.GearDarkInverse, "GearDark", 120, 120, 0, 0, true, 0.65f);
+            new CGameSprite(ESpriteCode.GearInverse, "Gear", 120, 120, 0, 0, true, Constants.DEPTHGEARS);
+            new CGameSprite(ESpriteCode.GearDark, "GearDark", 120, 120, 0, 0, true, Constants.DEPTHGEARSDARK);
+            new CGameSprite(ESpriteCode.GearDarkInverse, "GearDark", 120, 120, 0, 0, true, Constants.DEPTHGEARSDARK);
 
-            new CGameSprite(ESpriteCode.MeccanoBelt1, "MeccanoBelt1", 200, 200, 0, 0, true, 0.25f);
-            new CGameSprite(ESpriteCode.MeccanoBelt2, "MeccanoBelt2", 120, 120, 0, 0, true, 0.25f);
-            new CGameSprite(ESpriteCode.MeccanoBelt3, "MeccanoBelt3", 200, 120, 0, 0, true, 0.25f);
-            new CGameSprite(ESpriteCode.MeccanoBelt4, "MeccanoBelt4", 200, 120, 0, 0, true, 0.25f);
-            new CGameSprite(ESpriteCode.MeccanoBelt5, "MeccanoBelt5", 120, 200, 0, 0, true, 0.25f);
-            new CGameSprite(ESpriteCode.MeccanoBelt6, "MeccanoBelt6", 120, 200, 0, 0, true, 0.25f);
+            new CGameSprite(ESpriteCode.MeccanoBelt1, "MeccanoBelt1", 200, 200, 0, 0, true, Constants.DEPTHGEARS);
+            new CGameSprite(ESpriteCode.MeccanoBelt2, "MeccanoBelt2", 120, 120, 0, 0, true, Constants.DEPTHGEARS);
+            new CGameSprite(ESpriteCode.MeccanoBelt3, "MeccanoBelt3", 200, 120, 0, 0, true, Constants.DEPTHGEARS);
+            new CGameSprite(ESpriteCode.MeccanoBelt4, "MeccanoBelt4", 200, 120, 0, 0, true, Constants.DEPTHGEARS);
+            new CGameSprite(ESpriteCode.MeccanoBelt5, "MeccanoBelt5", 120, 200, 0, 0, true, Constants.DEPTHGEARS);
+            new CGameSprite(ESpriteCode.MeccanoBelt6, "MeccanoBelt6", 120, 200, 0, 0, true, Constants.DEPTHGEARS);
 
-            new CGameSprite(ESpriteCode.MeccanoBelt1Dark, "MeccanoBelt1Dark", 200, 200, 0, 0, true, 0.65f);
-            new CGameSprite(ESpriteCode.MeccanoBelt2Dark, "MeccanoBelt2Dark", 120, 120, 0, 0, true, 0.65f);
+            new CGameSprite(ESpriteCode.MeccanoBelt1Dark, "MeccanoBelt1Dark", 200, 200, 0, 0, true, Constants.DEPTHGEARSDARK);
+            new CGameSprite(ESpriteCode.MeccanoBelt2Dark, "MeccanoBelt2Dark", 120, 120, 0, 0, true, Constants.DEPTHGEARSDARK);
             // Dark belts 3 to 6 reuse the light belt images. Only depth (0.65 against 0.25) sets
             // them apart.
-            new CGameSprite(ESpriteCode.MeccanoBelt3Dark, "MeccanoBelt3", 200, 120, 0, 0, true, 0.65f);
-            new CGameSprite(ESpriteCode.MeccanoBelt4Dark, "MeccanoBelt4", 200, 120, 0, 0, true, 0.65f);
-            new CGameSprite(ESpriteCode.MeccanoBelt5Dark, "MeccanoBelt5", 120, 200, 0, 0, true, 0.65f);
-            new CGameSprite(ESpriteCode.MeccanoBelt6Dark, "MeccanoBelt6", 120, 200, 0, 0, true, 0.65f);
+            new CGameSprite(ESpriteCode.MeccanoBelt3Dark, "MeccanoBelt3", 200, 120, 0, 0, true, Constants.DEPTHGEARSDARK);
+            new CGameSprite(ESpriteCode.MeccanoBelt4Dark, "MeccanoBelt4", 200, 120, 0, 0, true, Constants.DEPTHGEARSDARK);
+            new CGameSprite(ESpriteCode.MeccanoBelt5Dark, "MeccanoBelt5", 120, 200, 0, 0, true, Constants.DEPTHGEARSDARK);
+            new CGameSprite(ESpriteCode.MeccanoBelt6Dark, "MeccanoBelt6", 120, 200, 0, 0, true, Constants.DEPTHGEARSDARK);
 
             // Robotic arm
-            new CGameSprite(ESpriteCode.RoboticArmBase, "RoboticArmBase", 160, 80, 0, 0, false, 0.47f);
+            new CGameSprite(ESpriteCode.RoboticArmBase, "RoboticArmBase", 160, 80, 0, 0, false, Constants.DEPTHROBOTICARM);
             new CGameSprite(ESpriteCode.RoboticArm1, "RoboticArm1", 360, 92, 0, 0, true, 0.00f);
             new CGameSprite(ESpriteCode.RoboticArm2, "RoboticArm2", 360, 83, 0, 0, true, 0.00f);
             new CGameSprite(ESpriteCode.RoboticArm3, "RoboticArm3", 120, 80, 0, 0, true, 0.00f);
@@ -788,17 +787,17 @@ namespace ZenleMex
             new CGameSprite(ESpriteCode.RoboticArm5, "RoboticArm5", 120, 200, 0, 0, true, 0.00f);
 
             // Romantic bridges
-            new CGameSprite(ESpriteCode.GoldenGateBridge1, "GoldenGateBridge1", 1120, 480, 0, 0, true, 0.21f);
-            new CGameSprite(ESpriteCode.GoldenGateBridge2, "GoldenGateBridge2", 1000, 480, 0, 0, true, 0.21f);
-            new CGameSprite(ESpriteCode.GoldenGateBridge3, "GoldenGateBridge3", 1000, 480, 0, 0, true, 0.21f);
-            new CGameSprite(ESpriteCode.GoldenGateBridge4, "GoldenGateBridge4", 1120, 480, 0, 0, true, 0.21f);
+            new CGameSprite(ESpriteCode.GoldenGateBridge1, "GoldenGateBridge1", 1120, 480, 0, 0, true, Constants.DEPTHBRIDGESPRITES);
+            new CGameSprite(ESpriteCode.GoldenGateBridge2, "GoldenGateBridge2", 1000, 480, 0, 0, true, Constants.DEPTHBRIDGESPRITES);
+            new CGameSprite(ESpriteCode.GoldenGateBridge3, "GoldenGateBridge3", 1000, 480, 0, 0, true, Constants.DEPTHBRIDGESPRITES);
+            new CGameSprite(ESpriteCode.GoldenGateBridge4, "GoldenGateBridge4", 1120, 480, 0, 0, true, Constants.DEPTHBRIDGESPRITES);
             // The only bridge piece with a non-zero offset.
-            new CGameSprite(ESpriteCode.GoldenGateBridge5, "GoldenGateBridge5", 40, 40, 1, 0, true, 0.21f);
-            new CGameSprite(ESpriteCode.RainbowBridge, "RainbowBridgeSprite", 960, 200, 0, 0, true, 0.21f);
+            new CGameSprite(ESpriteCode.GoldenGateBridge5, "GoldenGateBridge5", 40, 40, 1, 0, true, Constants.DEPTHBRIDGESPRITES);
+            new CGameSprite(ESpriteCode.RainbowBridge, "RainbowBridgeSprite", 960, 200, 0, 0, true, Constants.DEPTHBRIDGESPRITES);
 
             //Bridges
-            new CGameSprite(ESpriteCode.BrickBridge4x2, "*BrickBridge4x2Sprite", 160, 80, 0, 0, true, 0.21f); // Con relleno
-            new CGameSprite(ESpriteCode.BrickBridge6x3, "*BrickBridge6x3Sprite", 240, 120, 0, 0, true, 0.21f); // Con relleno
+            new CGameSprite(ESpriteCode.BrickBridge4x2, "*BrickBridge4x2Sprite", 160, 80, 0, 0, true, Constants.DEPTHBRIDGESPRITES); // Con relleno
+            new CGameSprite(ESpriteCode.BrickBridge6x3, "*BrickBridge6x3Sprite", 240, 120, 0, 0, true, Constants.DEPTHBRIDGESPRITES); // Con relleno
         }
 
 
