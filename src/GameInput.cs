@@ -198,7 +198,7 @@ namespace ZenleMex
         {
             RecordedInputState = new List<SInputState>();
 
-            String MyFileName = System.IO.Path.Combine("Levels", "demo.ris");
+            String MyFileName = System.IO.Path.Combine(Constants.LevelsDirectory, Constants.RecordedInputStateFileName);
             if (!System.IO.File.Exists(MyFileName))
                 return;
 
@@ -277,7 +277,7 @@ namespace ZenleMex
             }
 
 
-            String MyFilename = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(Globals.TestLevelMode)), "demo.ris");
+            String MyFilename = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(Globals.TestLevelMode)), Constants.RecordedInputStateFileName);
 
             FileStream MyFileStream = System.IO.File.Create(MyFilename);
             GZipStream MyGZipStream = new GZipStream(MyFileStream, CompressionMode.Compress);

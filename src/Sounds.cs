@@ -104,9 +104,9 @@ namespace ZenleMex
             {
                 HorizontalVolume = (SourcePoint.X - (Globals.CameraX - 600)) / 600.0f;
             }
-            else if (SourcePoint.X > Globals.CameraX + 1200)
+            else if (SourcePoint.X > Globals.CameraX + Constants.ScreenWidth)
             {
-                HorizontalVolume = (Globals.CameraX + 1200 + 600 - SourcePoint.X) / 600.0f;
+                HorizontalVolume = (Globals.CameraX + Constants.ScreenWidth + 600 - SourcePoint.X) / 600.0f;
             }
             else
             {
@@ -120,7 +120,7 @@ namespace ZenleMex
             if (SourcePoint.Y < Globals.CameraY)
             {
                 // The result of the subtraction is read through .Value before the float division.
-                VerticalVolume = (SourcePoint.Y - (Globals.CameraY - 560)).Value / 560.0f;
+                VerticalVolume = (SourcePoint.Y - (Globals.CameraY - Constants.ScreenHeight)).Value / 560.0f;
 
                 // With a fixed camera, sounds above the view are silenced unless out-of-camera
                 // sounds are allowed. At CameraY 0 or less they keep their faded volume.
@@ -129,9 +129,9 @@ namespace ZenleMex
                     VerticalVolume = 0.0f;
                 }
             }
-            else if (SourcePoint.Y > Globals.CameraY + 560)
+            else if (SourcePoint.Y > Globals.CameraY + Constants.ScreenHeight)
             {
-                VerticalVolume = (Globals.CameraY + 560 + 560 - SourcePoint.Y).Value / 560.0f;
+                VerticalVolume = (Globals.CameraY + Constants.ScreenHeight + Constants.ScreenHeight - SourcePoint.Y).Value / 560.0f;
 
                 // Below the view, a fixed camera silences the sound with no CameraY check.
                 if (Globals.CameraYFixed && !Globals.CameraYFixedOutOfCameraSounds)
