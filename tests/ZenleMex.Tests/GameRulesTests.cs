@@ -7,7 +7,7 @@ using Xunit;
 
 namespace ZenleMex.Tests
 {
-    /// <summary>The rules under the jobs: counters, high scores, difficulty, stored files, fades, recordings.</summary>
+    /// <summary>The game's rules: counters, high scores, difficulty, stored files, fades, recordings.</summary>
     public class GameRulesTests
     {
         static string Container { get { return Path.Combine(TheGame.StorageFolder, Texts.GameName); } }

@@ -56,7 +56,7 @@ namespace ZenleMex.Tests
             Assert.Equal(ECurrentMenu.Options, TheGame.Menu);
             // The sound bar stops at 30; the music bar goes down.
             TheGame.Press(Buttons.DPadRight);
-            Assert.Equal(30, Globals.GameOptions.SoundVolumeBars);
+            Assert.Equal(Constants.TotalVolumeBars, Globals.GameOptions.SoundVolumeBars);
             TheGame.Press(Buttons.DPadDown);
             TheGame.Press(Buttons.DPadLeft);
             TheGame.Press(Buttons.DPadLeft);
