@@ -901,8 +901,8 @@ namespace ZenleMex
                     }
                     break;
                 case 101:
-                    RA1.DrawAngle -= 0.009424777701497078;
-                    RA2.DrawAngle -= 0.006731984205543995;
+                    RA1.DrawAngle -= (float)(Constants.RASpeedFirstWorld * Math.PI / 1000);
+                    RA2.DrawAngle -= (float)(Constants.RASpeedFirstWorld * Math.PI / 1400);
                     if (RA1.DrawAngle <= 0)
                     {
                         RA1.DrawAngle = 0;
@@ -911,7 +911,7 @@ namespace ZenleMex
                     }
                     break;
                 case 102:
-                    RA4.DrawAngle -= 0.018849555402994156;
+                    RA4.DrawAngle -= (float)(Constants.RASpeedFirstWorld * Math.PI / 500);
                     if (RA4.DrawAngle <= -0.14451326206513046)
                     {
                         RA4.DrawAngle = -0.14451326206513046;
@@ -927,11 +927,11 @@ namespace ZenleMex
                     }
                     break;
                 case 103:
-                    RA1.DrawAngle += 0.004712388850748539;
-                    RA2.DrawAngle += 0.004712388850748539;
-                    if (RA1.DrawAngle >= 1.0471975511965976)
+                    RA1.DrawAngle += (float)(Constants.RASpeedFirstWorld * Math.PI / 2000);
+                    RA2.DrawAngle += (float)(Constants.RASpeedFirstWorld * Math.PI / 2000);
+                    if (RA1.DrawAngle >= Math.PI / 3)
                     {
-                        RA1.DrawAngle = 1.0471975511965976;
+                        RA1.DrawAngle = Math.PI / 3;
                         RA2.DrawAngle = -0.3610588122721097;
                         RAStep++;
                     }
@@ -945,8 +945,8 @@ namespace ZenleMex
                     }
                     break;
                 case 105:
-                    RA1.DrawAngle -= 0.004712388850748539;
-                    RA2.DrawAngle += 0.0021419948898255825;
+                    RA1.DrawAngle -= (float)(Constants.RASpeedFirstWorld * Math.PI / 2000);
+                    RA2.DrawAngle += (float)(Constants.RASpeedFirstWorld * Math.PI / 4400);
                     if (RA1.DrawAngle <= 0.342433696398426)
                     {
                         RA1.DrawAngle = 0.342433696398426;
@@ -965,8 +965,8 @@ namespace ZenleMex
                 case 107:
                     if ((RACarrySprite != null) && RACarrySprite.Active)
                     {
-                        RA1.DrawAngle += 0.009424777701497078;
-                        RA2.DrawAngle -= 0.004010543692857027;
+                        RA1.DrawAngle += (float)(Constants.RASpeedFirstWorld * Math.PI / 1000);
+                        RA2.DrawAngle -= (float)(Constants.RASpeedFirstWorld * Math.PI / 2350);
                         if (RA1.DrawAngle >= 1.9006636525789766)
                         {
                             RA1.DrawAngle = 1.9006636525789766;

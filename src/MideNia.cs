@@ -2122,7 +2122,7 @@ namespace ZenleMex
                 {
                     // The door opens by half a degree in radians per update, about 180 updates to
                     // reach 90 degrees. The last step can go slightly past π/2.
-                    Globals.EndDoorAngle += 0.008726646259971648;
+                    Globals.EndDoorAngle += Math.PI / 360;
 
                     if (Globals.EndDoorAngle == Math.PI / 2)
                     {
