@@ -313,7 +313,7 @@ namespace ZenleMex
                         if (MyGameSprite.Rectangle.Bottom == SourceBlock.Rectangle.Y)
                         {
                             MyGameSprite.VerticalVelocity = SpritesNewVerticalVelocity;
-                            // A sprite centred exactly over the block goes left; only a keeps its
+                            // A sprite centred exactly over the block goes left; it keeps its
                             // speed, only its direction changes.
                             if (MyGameSprite.Rectangle.Center.X > SourceBlock.Rectangle.Center.X)
                             {
